@@ -1,0 +1,30 @@
+namespace DalraRel
+{
+    /// <summary>
+    /// Application and device details, including the current WiFi connection.
+    /// </summary>
+    public class DevSysInfo
+    {
+        public string AppVer { get; set; }
+        public string AppBuild { get; set; }
+        public string UserID { get; set; }
+        public string DevIP { get; set; }
+        public string DevID { get; set; }
+        public string DevIdm { get; set; }
+        public string DevModel { get; set; }
+        public string DevMan { get; set; }
+        public string DevVer { get; set; }
+        public DevWifiInfo WifiInfo { get; set; }
+    }
+
+    public class DevWifiInfo
+    {
+        public string SSID { get; set; }
+        public string Mac { get; set; }
+        public string BSSID { get; set; }
+        /// <summary>
+        /// Signal strength reported by the device.
+        /// </summary>
+        public int RSSI { get; set; }
+    }
+}

@@ -1,0 +1,91 @@
+using LorsaLin;
+using DalraRel;
+using Rg.Plugins.Popup.Services;
+using Rg.Plugins.Popup.Pages;
+using Rg.Plugins.Popup.Extensions;
+using System;
+using Xamarin.Forms;
+using System.Threading;
+using System.Threading.Tasks;
+
+namespace LorsaLin
+{
+    public class ArrDepRouter : IArrDepRouter
+    {
+        private IArrDepView _view;
+
+        public ArrDepRouter(IArrDepView view)
+        {
+            _view = view;
+        }
+
+        public void GoToHomePage()
+        {
+            App.GoHome();
+        }
+
+        public async void GoToSettingsPage()
+        {
+        }
+
+        public async void ActionGoToTravel(long idViaggio, EN_ARRDEP arrDep)
+        {
+            // Shell route with the trip id and direction as query parameters read by TravelPage.
+            await Shell.Current.GoToAsync($"/{nameof(TravelPage)}?IDViaggio={idViaggio}&ArrDep={arrDep}");
+        }
+
+        public async void GoBack()
+        {
+            await Shell.Current.GoToAsync("..");
+        }
+
+        public async void ShowMessageError(string message)
+        {
+            await App.PopUpErrMsg(message);
+        }
+
+        public async void ShowMessage(string message)
+        {
+            await App.PopUpMsg(message);
+        }
+
+        /// <summary>
+        /// Static, so one gate is shared by all router instances.
+        /// </summary>
+        private static SemaphoreSlim s = new SemaphoreSlim(1, 1);
+        public async Task<bool> GoToScanOpePage(EN_ARRDEP arrdep)
+        {
+            try
+            {
+                // WaitAsync(0) does not wait; its result is ignored, so the gate does not stop
+                // entry when already taken.
+                await s.WaitAsync(0);
+                // Returns false without opening a second popup while a row-operations popup is
+                // active.
+                if (PopUpRowOpe.Initialized)
+                {
+                    return false;
+                }
+
+                //https://github.com/rotorgames/Rg.Plugins.Popup#navigation-and-stack-managment
+
+                var scanOpePage = new PopUpScanOpe(arrdep, false, null);
+
+                // Released before the push so the gate is not held while the popup is open.
+                s.Release();
+
+                await PopupNavigation.Instance.PushAsync(scanOpePage, true);
+
+                // Completes only when one of the popup's LED buttons is pressed.
+                return await scanOpePage.Result;
+            }
+            catch (Exception ex)
+            {
+                // The gate is released again on failure; the result is always false.
+                s?.Release();
+                App.TrackError(ex, nameof(GoToScanOpePage));
+                return false;
+            }
+        }
+    }
+}

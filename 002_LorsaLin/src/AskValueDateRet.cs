@@ -1,0 +1,28 @@
+using System;
+using Newtonsoft.Json.Linq;
+using System.Xml.Serialization;
+using static LorsaLin.Statics;
+using Xamarin.Forms;
+using static LorsaLin.VM_CustomView;
+using static LorsaLin.ViewTag;
+using Xamarin.Forms.Xaml;
+using Rg.Plugins.Popup.Services;
+using Honeywell.AIDC.CrossPlatform;
+using Honeywell.AIDC.CrossPlatform.BarcodeReader;
+
+namespace LorsaLin
+{
+    /// <summary>
+    /// Holds the user's value and an optional date.
+    /// </summary>
+    public class AskValueDateRet
+    {
+        public Object Value { get; set; }
+        public DateTime? Date { get; set; }
+        /// <summary>
+        /// Computed on every read, so it always follows Date; ToDBIntN is not shown, so the integer
+        /// form and the null case come from it.
+        /// </summary>
+        public int? DateInt { get { return Date.ToDBIntN(); } }
+    }
+}

@@ -1,0 +1,138 @@
+using DalraRel;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace LorsaLin.BarcodeReaders
+{
+    /// <summary>
+    /// Turns a raw scanned string into a field map keyed by EN_BARCODE_FIELDS.
+    /// </summary>
+    public static class BarcodeDefs
+    {
+        /// <summary>
+        /// Returns null for blank input, otherwise a map that always contains BCOriginal.
+        /// Exceptions are logged and whatever was collected so far is returned.
+        /// </summary>
+        public static Dictionary<EN_BARCODE_FIELDS, object> Parse(string barcode)
+        {
+            var vals = new Dictionary<EN_BARCODE_FIELDS, object>(); 
+            try
+            {
+                if (string.IsNullOrWhiteSpace(barcode))
+                {
+                    return null;
+                }
+
+                // Only strings longer than three characters are treated as prefixed; the prefix
+                // comparison here is case-sensitive, unlike GetBCRAFType.
+                string barcodePrefix = barcode.Length > 3 ? barcode.Substring(0, 3) : null;
+
+                vals.Add(EN_BARCODE_FIELDS.BCOriginal, barcode); 
+
+                if (barcode.Length > 3)
+                {
+                    switch (barcodePrefix)
+                    {
+                        //BCRAF6-----------------------------------
+                        case RLAConst.BARCODE_PREFIX_ARRIVAL:
+                        case RLAConst.BARCODE_PREFIX_DEPARTURE:
+                            {
+                                // After the prefix the body is split on '@' as
+                                // doctype@yyyymmdd@code, so "TYPE@20240115@ABC" gives Date
+                                // 20240115 and Code "ABC".
+                                barcode = barcode.Remove(0, barcodePrefix.Length);
+                                var list = barcode.Split('@');
+                                if (list == null || list.Length == 0)
+                                {
+                                    break;
+                                }
+                                EN_BARCODE_DOCTYPE bType = list[0].ToEnum(EN_BARCODE_DOCTYPE.NONE);
+                                
+
+                                // Date and code are read only when all three parts are present;
+                                // with fewer parts Date is null and Code is empty.
+                                int? date = (list.Length > 2 && list[1].IsValidDate_yyyymmdd()) ? int.Parse(list[1]) : (int?)null;
+                                string code = list.Length > 2 ? list[2].ToString().Trim() : "";
+
+                                // An unknown document type adds no fields, leaving only BCOriginal
+                                // in the map.
+                                if (bType != EN_BARCODE_DOCTYPE.NONE)
+                                {
+                                    vals.Add(EN_BARCODE_FIELDS.DocType, bType);
+                                    vals.Add(EN_BARCODE_FIELDS.Code, code);
+                                    vals.Add(EN_BARCODE_FIELDS.Date, date);
+
+                                    break;
+                                }
+                            }   
+                            break;
+
+                        //BCRAF6-----------------------------------
+                        //BCRAF8-----------------------------------
+                        case RLAConst.BARCODE_PREFIX_PRINTER:
+                            {
+                                // Everything after the prefix, trimmed, is the printer code.
+                                string printerCode = barcode.Remove(0, barcodePrefix.Length).Trim();
+                                vals.Add(EN_BARCODE_FIELDS.PrinterCode, printerCode);
+                            }
+                            
+                            break;
+                            //BCRAF8-----------------------------------
+                    }
+                }
+
+                return vals;
+            }
+            catch (Exception e)
+            {
+                App.TrackError(e);
+                return vals;
+            }
+        }
+
+        /// <summary>
+        /// Strips the prefix only when HasBarcodePrefix accepts it; other strings come back
+        /// unchanged.
+        /// </summary>
+        public static string RemoveBCRAFPrefix(this string barcode)
+        {
+            if (string.IsNullOrWhiteSpace(barcode) || !barcode.HasBarcodePrefix()) return barcode;
+
+            return barcode.Remove(0, RLAConst.BARCODE_PREFIX_LENGTH);
+        }
+
+        /// <summary>
+        /// Prefix matching here is case-insensitive; anything unrecognised maps to NONE.
+        /// </summary>
+        public static EN_BARCODE_TYPE GetBCRAFType(this string barcode)
+        {
+            if (string.IsNullOrWhiteSpace(barcode) || !barcode.HasBarcodePrefix()) return EN_BARCODE_TYPE.NONE;
+
+            return barcode.Substring(0, RLAConst.BARCODE_PREFIX_LENGTH).ToUpper() switch
+            {
+                RLAConst.BARCODE_PREFIX_ARRIVAL => EN_BARCODE_TYPE.ARR,
+                RLAConst.BARCODE_PREFIX_DEPARTURE => EN_BARCODE_TYPE.DEPT,
+                RLAConst.BARCODE_PREFIX_PRINTER => EN_BARCODE_TYPE.PRINTER,
+                _ => EN_BARCODE_TYPE.NONE
+            };
+        }
+
+        public static Dictionary<EN_BARCODE_FIELDS, object> ParseBarcode(this string barcode)
+        {
+            return Parse(barcode);
+        }
+
+        /// <summary>
+        /// The string must be strictly longer than the prefix, so a bare prefix with no body is
+        /// rejected.
+        /// </summary>
+        public static bool HasBarcodePrefix(this string barcode)
+        {
+            if (string.IsNullOrWhiteSpace(barcode) || barcode.Length <= RLAConst.BARCODE_PREFIX_LENGTH) return false;
+
+            var pref = barcode.Substring(0, RLAConst.BARCODE_PREFIX_LENGTH)?.ToUpper();
+            return RLAConst.BARCODE_PREFIX_LIST.Contains(pref);
+        }
+    }
+}

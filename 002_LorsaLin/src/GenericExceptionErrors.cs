@@ -1,0 +1,10 @@
+using RLAClient.Server.Entities;
+
+namespace LorsaLin
+{
+    public static class GenericExceptionErrors
+    {
+        public static string DeviceInternetConnectionErrorTitle = "Ops! ";
+        public static string DeviceInternetConnectionErrorMessage = "La connessione ad internet non sembra essere attiva sul tuo dispositivo.";
+    }
+}

@@ -1,0 +1,49 @@
+using Xamarin.Forms;
+
+namespace LorsaLin
+{
+    public class HomeRouter : IHomeRouter
+    {
+        private IHomeView _view;
+
+        public HomeRouter(IHomeView view)
+        {
+            _view = view;
+        }
+
+        public void ShowErrorMessage(string message = null)
+        {
+            // A null message falls back to a generic retry text.
+            _view.CurrentPage.DisplayAlert("Errore", message == null ? "Errore. Riprovare." : message, "Ok");
+        }
+
+        public void ShowMessage(string message)
+        {
+            _view.CurrentPage.DisplayAlert("", message, "Ok");
+        }
+
+        public void GoToArrParPage()
+        {
+            // The relative route first pops to the parent, then pushes the named page.
+            Shell.Current.GoToAsync("../ArrDepPage");
+        }
+
+        public void GoToDirArrPage()
+        {
+            Shell.Current.GoToAsync("../DirArrPage");
+        }
+
+        public void GoToPickPage()
+        {
+        }
+
+        public void GoToLoginPage()
+        {
+            App.Logout();
+        }
+
+        public void GoToSettingsPage()
+        {
+        }
+    }
+}

@@ -1,0 +1,18 @@
+using System.Collections.Generic;
+using System.Net.Http;
+using System.Threading.Tasks;
+
+namespace LorsaLin
+{
+    /// <summary>
+    /// Two-step use: PrepareRequest sets the pending request, then SendRequest sends it. The
+    /// overloads differ in payload, either form-style key/value pairs or a list of body objects.
+    /// </summary>
+    public interface IClient
+    {
+        void PrepareRequest(HttpMethod method, string urlResource, Dictionary<string, string> headerParams);
+        void PrepareRequest(HttpMethod method, string urlResource, Dictionary<string, string> headerParams, Dictionary<string, string> payload);
+        void PrepareRequest(HttpMethod method, string urlResource, Dictionary<string, string> headerParams, List<object> body);
+        Task<HttpResponseMessage> SendRequest();
+    }
+}

@@ -1,0 +1,11 @@
+using Android.App;
+using Android.Content;
+using Android.OS;
+using Android.Runtime;
+using Android.Views;
+using Android.Widget;
+using LorsaLin.Views;
+
+namespace LorsaLin.Droid
+{
+}
