@@ -184,7 +184,9 @@ namespace DalraRel
         NULL,   
         CONF,   //CONFIRM
         TODO,   //DA FARE
-        DONE   //FATTO.
+        DONE,   //FATTO.
+        LOCKED,
+        LOCKED_BY_ME
     }
 
     public enum EN_DOC_TYPE

@@ -43,12 +43,12 @@ namespace DalraRel
             get
             {
                 Dictionary<EN_SUP_TYPE, int> outDict = new Dictionary<EN_SUP_TYPE, int>();
-                if (Pedane > 0) outDict.Add(EN_SUP_TYPE.PED, (int)Math.Ceiling(Pedane.Value));
-                if (Euro > 0) outDict.Add(EN_SUP_TYPE.EUR, (int)Math.Ceiling(Euro.Value));
-                if (Colli > 0) outDict.Add(EN_SUP_TYPE.CO, (int)Math.Ceiling(Colli.Value));
-                if (StBins > 0) outDict.Add(EN_SUP_TYPE.SB, (int)Math.Ceiling(StBins.Value));
-                if (Roll > 0) outDict.Add(EN_SUP_TYPE.ROL, (int)Math.Ceiling(Roll.Value));
-                if (Cestoni > 0) outDict.Add(EN_SUP_TYPE.CES, (int)Math.Ceiling(Cestoni.Value));
+                if (Pedane > 0) outDict.Add(EN_SUP_TYPE.PEDANA, (int)Math.Ceiling(Pedane.Value));
+                if (Euro > 0) outDict.Add(EN_SUP_TYPE.EURO, (int)Math.Ceiling(Euro.Value));
+                if (Colli > 0) outDict.Add(EN_SUP_TYPE.COLLO, (int)Math.Ceiling(Colli.Value));
+                if (StBins > 0) outDict.Add(EN_SUP_TYPE.STBIN, (int)Math.Ceiling(StBins.Value));
+                if (Roll > 0) outDict.Add(EN_SUP_TYPE.ROLL, (int)Math.Ceiling(Roll.Value));
+                if (Cestoni > 0) outDict.Add(EN_SUP_TYPE.CESTONE, (int)Math.Ceiling(Cestoni.Value));
                 return outDict;
             }
         }

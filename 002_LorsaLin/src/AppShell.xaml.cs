@@ -12,8 +12,6 @@ namespace LorsaLin
 
             // Registered routes allow relative navigation like "../LoginPage"; the names must
             // match the page class names.
-            Routing.RegisterRoute(nameof(ItemDetailPage), typeof(ItemDetailPage));
-            Routing.RegisterRoute(nameof(NewItemPage), typeof(NewItemPage));
             Routing.RegisterRoute(nameof(HomePage), typeof(HomePage));
             Routing.RegisterRoute(nameof(ArrDepPage), typeof(ArrDepPage));
             Routing.RegisterRoute(nameof(DirArrPage), typeof(DirArrPage));

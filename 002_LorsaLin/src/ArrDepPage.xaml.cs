@@ -3,11 +3,9 @@ using Xamarin.Forms.Xaml;
 using System;
 using System.Collections.Generic;
 using Xamarin.Forms.PlatformConfiguration;
-using Xamarin.Forms.PlatformConfiguration.iOSSpecific;
 using System.Windows.Input;
 using DalraRel;
-using static LorsaLin.BarcodeReaders;
-using static DalraRel.Utilities.EnumHelper;
+using LorsaLin.BarcodeReaders;
 
 namespace LorsaLin
 {
@@ -127,7 +125,7 @@ namespace LorsaLin
             // shows again, e.g. on returning from a trip page.
             if (PageInitilized)
             {
-                this._viewBinder.ExecuteLoadArrPar(EN_ARRDEP.ARRIVI);
+                this._viewBinder.ExecuteLoadArrPar(EN_ARRDEP.ARR);
                
             }
             // Set after the reload check so the first appearance does not count as a return.

@@ -1,4 +1,3 @@
-using AppCommon;
 using Microsoft.AppCenter.Crashes;
 using System;
 using System.Collections.Generic;
@@ -80,7 +79,7 @@ namespace LorsaLin
             }
         }
 
-        private EN_ARRDEP CurArrDepMode = EN_ARRDEP.ARRIVALS;
+        private EN_ARRDEP CurArrDepMode = EN_ARRDEP.ARR;
         #endregion
 
         public ArrDepPageViewBinder(ArrDepPage currentPage)
@@ -107,7 +106,7 @@ namespace LorsaLin
             ArrDepPageViewBinder.oldfilter = this.ChkDocEnd.ToString() + this.ChkDocLock.ToString() + this.ChkDocToDo.ToString() + this.IDViaggioToFilter;
 
             // Always starts in arrivals mode, matching the initial black "to do" button colors.
-            this.ExecuteLoadArrPar(EN_ARRDEP.ARRIVALS);
+            this.ExecuteLoadArrPar(EN_ARRDEP.ARR);
         }
 
         public ArrDepPage CurrentPage
@@ -337,12 +336,12 @@ namespace LorsaLin
 
         void showArrivals()
         {
-            ExecuteLoadArrPar(EN_ARRDEP.ARRIVALS);
+            ExecuteLoadArrPar(EN_ARRDEP.ARR);
             ToDoBackground = Color.Black; ToDoForeground = Color.White; DoneBackground = Color.White; DoneForeground = Color.Black;
         }
         void showDepartures()
         {
-            ExecuteLoadArrPar(EN_ARRDEP.DEPARTURE);
+            ExecuteLoadArrPar(EN_ARRDEP.DEP);
             ToDoBackground = Color.White; ToDoForeground = Color.Black; DoneBackground = Color.Black; DoneForeground = Color.White;
         }
         public void GoBack()
@@ -370,8 +369,8 @@ namespace LorsaLin
         public void ExecuteLoadArrPar(EN_ARRDEP arrdep)
         {
             this.CurArrDepMode = arrdep;
-            this.CurrentPage.Title = this.CurArrDepMode == EN_ARRDEP.ARRIVALS ? "Arrivi" : "Partenze";
-            if (arrdep == EN_ARRDEP.ARRIVALS)
+            this.CurrentPage.Title = this.CurArrDepMode == EN_ARRDEP.ARR ? "Arrivi" : "Partenze";
+            if (arrdep == EN_ARRDEP.ARR)
                 this._presenter.ActionGetArrivals(this.DateRif.ToDBInt());
             else
                 this._presenter.ActionGetDepartures(this.DateRif.ToDBInt());
@@ -401,7 +400,7 @@ namespace LorsaLin
 
                     var states = new List<EN_DOC_STATE>();
                     if (ChkDocEnd)
-                        states.Add(EN_DOC_STATE.END);
+                        states.Add(EN_DOC_STATE.CONF);
                     if (ChkDocLock)
                         states.Add(EN_DOC_STATE.LOCK);
                     if (ChkDocToDo)

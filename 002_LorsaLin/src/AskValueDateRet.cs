@@ -1,14 +1,10 @@
 using System;
 using Newtonsoft.Json.Linq;
 using System.Xml.Serialization;
-using static LorsaLin.Statics;
 using Xamarin.Forms;
-using static LorsaLin.VM_CustomView;
-using static LorsaLin.ViewTag;
 using Xamarin.Forms.Xaml;
 using Rg.Plugins.Popup.Services;
 using Honeywell.AIDC.CrossPlatform;
-using Honeywell.AIDC.CrossPlatform.BarcodeReader;
 
 namespace LorsaLin
 {

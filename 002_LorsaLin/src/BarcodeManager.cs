@@ -238,7 +238,7 @@ namespace LorsaLin
         public async System.Threading.Tasks.Task<Outcome<bool, Exception>> Reset()
         {
             var r1 = await Instance.Dispose();
-            if(r1.Event != Outcome_Events.OK)
+            if(r1.Event != OutcomeEvents.success)
             {
                 App.TrackError(r1.Error);
             }
@@ -448,7 +448,7 @@ namespace LorsaLin
                 }
                 else if (barcodeData.SymbologyName == "GS1_128" || barcodeData.SymbologyName == "EAN_128")
                 {
-                    var RetD = ParseBarcode128(barcodeData.Vals[EN_BARCODE_FIELDS.BCTEXT].ToString());
+                    var RetD = ParseBarcode128(barcodeData.Vals[EN_BARCODE_FIELDS.BUFFER].ToString());
                     if (RetD != null && RetD.Count > 0)
                     {
                         MessagingCenter.Send<Dictionary<en_barcode_fields, object>>(RetD, EN_BC_EVENTS.EAN128.ToString());
@@ -457,7 +457,7 @@ namespace LorsaLin
                 }
                 else
                 {
-                    string barcode = barcodeData.Vals[EN_BARCODE_FIELDS.BCTEXT].ToString();
+                    string barcode = barcodeData.Vals[EN_BARCODE_FIELDS.BUFFER].ToString();
                     MessagingCenter.Send<string>(barcode, EN_BC_EVENTS.BARCODE.ToString());
                 }
 
@@ -478,11 +478,11 @@ namespace LorsaLin
             try
             {
                 var res = await RemoteDataManager.Instance.UtlDataService.SetPrinter(printerCode);
-                if (res.Event == Outcome_Events.OK)
+                if (res.Event == OutcomeEvents.success)
                 {
                     SessionManager.Instance.SetDefaultUserPrinter(res.Element.SelectedPrinterCode, res.Element.SelectedPrinterId);
 
-                    return res.Event == Outcome_Events.OK ? res.Element : null;
+                    return res.Event == OutcomeEvents.success ? res.Element : null;
                 }
                 else
                 {

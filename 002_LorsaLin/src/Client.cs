@@ -9,7 +9,6 @@ using System.Net.Http.Headers;
 using System.Collections.Generic;
 using Newtonsoft.Json;
 using System.Text;
-using RLAClient.Server.Entities;
 
 namespace LorsaLin
 {

@@ -1,6 +1,5 @@
 using System;
 using DalraRel;
-using RLAClient.Server.Entities;
 
 namespace LorsaLin
 {
@@ -51,7 +50,7 @@ namespace LorsaLin
 
         public struct Parameter
         {
-            public const EN_REQ_ACTION Action = EN_REQ_ACTION.GET_DATA;
+            public const EN_REQ_ACTION Action = EN_REQ_ACTION.GETPARAMETER;
             public struct HeaderKey
             {
                 public static readonly string Authorization = "";

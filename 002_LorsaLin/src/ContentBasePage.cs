@@ -6,6 +6,10 @@ using System.Runtime.CompilerServices;
 
 namespace LorsaLin
 {
+    public interface IContentBasePage
+    {
+    }
+
     public class ContentBasePage : ContentPage, IContentBasePage
     {
         public bool CanNavigate { get; private set; }

@@ -1,4 +1,3 @@
-using AppCommon;
 using Microsoft.AppCenter.Crashes;
 using System;
 using Xamarin.Essentials;

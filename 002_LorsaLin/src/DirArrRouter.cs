@@ -1,4 +1,3 @@
-using AppCommon;
 using System;
 using Xamarin.Forms;
 

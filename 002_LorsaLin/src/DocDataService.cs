@@ -44,8 +44,8 @@ namespace LorsaLin
         public Task<Outcome<UndoPiatDetailModelResponse, DataException>> UndoPiatRow(long idDettOrdine, int? idMag) => _docService.UndoPiatRow(idDettOrdine, idMag);
         public Task<Outcome<ConfirmLabelModelResponse, DataException>> ConfirmLabel(string label, EN_LABEL_TYPE labelType, EN_ARRDEP arrDep, int? idMag) => _docService.ConfirmLabel(label, labelType, arrDep, idMag);
         /// <summary>
-        /// labelsToPrint defaults to null and arrDep to ARRIVI. Both are passed on as given.
+        /// labelsToPrint defaults to null and arrDep to ARR. Both are passed on as given.
         /// </summary>
-        public Task<Outcome<PrintModelResponse, DataException>> PrintLabels(Int64 idDettOrdine, Int64? idDettViaggio, int magId, List<string> labelsToPrint = null, EN_ARRDEP arrDep = EN_ARRDEP.ARRIVI) => _docService.PrintLabels(idDettOrdine, idDettViaggio, magId, labelsToPrint, arrDep);
+        public Task<Outcome<PrintModelResponse, DataException>> PrintLabels(Int64 idDettOrdine, Int64? idDettViaggio, int magId, List<string> labelsToPrint = null, EN_ARRDEP arrDep = EN_ARRDEP.ARR) => _docService.PrintLabels(idDettOrdine, idDettViaggio, magId, labelsToPrint, arrDep);
     }
 }

@@ -48,7 +48,7 @@ namespace LorsaLin
                 // The request is prepared on the shared client and then sent with no arguments, so
                 // SendRequest sends whatever was last prepared; two overlapping calls on one
                 // client would mix their requests.
-                var reqPrepare = _client.PrepareDeviceRequest(method, resource, data_request);
+                _client.PrepareDeviceRequest(method, resource, data_request);
                 var reqOutCome = await _client.SendRequest();
                 var statusCode = (int)reqOutCome.StatusCode;
 
@@ -107,7 +107,7 @@ namespace LorsaLin
                 data_request.IdUser = SessionManager.Instance.UserId;
                 data_request.Username = SessionManager.Instance.Username;
 
-                var reqPrepare = _client.PrepareDeviceRequest(method, resource, data_request);
+                _client.PrepareDeviceRequest(method, resource, data_request);
                 var reqOutCome = await _client.SendRequest();
                 var statusCode = (int)reqOutCome.StatusCode;
 
@@ -154,7 +154,7 @@ namespace LorsaLin
                 data_request.IdUser = SessionManager.Instance.UserId;
                 data_request.Username = SessionManager.Instance.Username;
 
-                var reqPrepare = _client.PrepareDeviceRequest(method, resource, data_request);
+                _client.PrepareDeviceRequest(method, resource, data_request);
                 var reqOutCome = await _client.SendRequest();
                 var statusCode = (int)reqOutCome.StatusCode;
 
@@ -233,7 +233,7 @@ namespace LorsaLin
                 data_request.IdUser = SessionManager.Instance.UserId;
                 data_request.Username = SessionManager.Instance.Username;
 
-                var reqPrepare = _client.PrepareDeviceRequest(method, resource, data_request);
+                _client.PrepareDeviceRequest(method, resource, data_request);
                 var reqOutCome = await _client.SendRequest();
                 var statusCode = (int)reqOutCome.StatusCode;
 
@@ -284,7 +284,7 @@ namespace LorsaLin
                 data_request.IdUser = SessionManager.Instance.UserId;
                 data_request.Username = SessionManager.Instance.Username;
 
-                var reqPrepare = _client.PrepareDeviceRequest(method, resource, data_request);
+                _client.PrepareDeviceRequest(method, resource, data_request);
                 var reqOutCome = await _client.SendRequest();
                 var statusCode = (int)reqOutCome.StatusCode;
 
@@ -336,7 +336,7 @@ namespace LorsaLin
                 data_request.IdUser = SessionManager.Instance.UserId;
                 data_request.Username = SessionManager.Instance.Username;
 
-                var reqPrepare = _client.PrepareDeviceRequest(method, resource, data_request);
+                _client.PrepareDeviceRequest(method, resource, data_request);
                 var reqOutCome = await _client.SendRequest();
                 var statusCode = (int)reqOutCome.StatusCode;
 
@@ -385,7 +385,7 @@ namespace LorsaLin
                 data_request.Token = SessionManager.Instance.Token;
                 data_request.IdUser = SessionManager.Instance.UserId;
 
-                var reqPrepare = _client.PrepareDeviceRequest(method, resource, data_request);
+                _client.PrepareDeviceRequest(method, resource, data_request);
                 var reqOutCome = await _client.SendRequest();
                 var statusCode = (int)reqOutCome.StatusCode;
 
@@ -431,7 +431,7 @@ namespace LorsaLin
                 data_request.Token = SessionManager.Instance.Token;
                 data_request.IdUser = SessionManager.Instance.UserId;
 
-                var reqPrepare = _client.PrepareDeviceRequest(method, resource, data_request);
+                _client.PrepareDeviceRequest(method, resource, data_request);
                 var reqOutCome = await _client.SendRequest();
                 var statusCode = (int)reqOutCome.StatusCode;
 
@@ -478,7 +478,7 @@ namespace LorsaLin
                 data_request.Token = SessionManager.Instance.Token;
                 data_request.IdUser = SessionManager.Instance.UserId;
 
-                var reqPrepare = _client.PrepareDeviceRequest(method, resource, data_request);
+                _client.PrepareDeviceRequest(method, resource, data_request);
                 var reqOutCome = await _client.SendRequest();
                 var statusCode = (int)reqOutCome.StatusCode;
 
@@ -522,7 +522,7 @@ namespace LorsaLin
                 data_request.Token = SessionManager.Instance.Token;
                 data_request.IdUser = SessionManager.Instance.UserId;
 
-                var reqPrepare = _client.PrepareDeviceRequest(method, resource, data_request);
+                _client.PrepareDeviceRequest(method, resource, data_request);
                 var reqOutCome = await _client.SendRequest();
                 var statusCode = (int)reqOutCome.StatusCode;
 
@@ -577,7 +577,7 @@ namespace LorsaLin
                 data_request.IdUser = SessionManager.Instance.UserId;
 
 
-                var reqPrepare = _client.PrepareDeviceRequest(method, resource, data_request);
+                _client.PrepareDeviceRequest(method, resource, data_request);
                 var reqOutCome = await _client.SendRequest();
                 var statusCode = (int)reqOutCome.StatusCode;
 
@@ -633,7 +633,7 @@ namespace LorsaLin
                 };
 
                 
-                var reqPrepare = _client.PrepareDeviceRequest(method, resource, data_request);
+                _client.PrepareDeviceRequest(method, resource, data_request);
                 var reqOutCome = await _client.SendRequest();
                 var statusCode = (int)reqOutCome.StatusCode;
 

@@ -4,7 +4,6 @@ using System.Threading.Tasks;
 namespace LorsaLin
 {
     using Xamarin.Forms;
-    using Xamarin.Forms.PlatformConfiguration.iOSSpecific;
 
     public static class FormsExtensions
     {

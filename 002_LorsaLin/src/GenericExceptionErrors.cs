@@ -1,4 +1,3 @@
-using RLAClient.Server.Entities;
 
 namespace LorsaLin
 {

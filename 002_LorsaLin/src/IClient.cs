@@ -4,6 +4,10 @@ using System.Threading.Tasks;
 
 namespace LorsaLin
 {
+    /// <summary>
+    /// Two-step use: PrepareRequest sets the pending request, then SendRequest sends it. The
+    /// overloads differ in payload, either form-style key/value pairs or a list of body objects.
+    /// </summary>
     public interface IClient
     {
         void PrepareRequest(HttpMethod method, string urlResource, Dictionary<string, string> headerParams);

@@ -38,9 +38,9 @@ namespace LorsaLin
         Task<Outcome<ConfirmLabelModelResponse, DataException>> ConfirmLabel(string label, EN_LABEL_TYPE labelType, EN_ARRDEP arrDep, int? idMag);
 
         /// <summary>
-        /// A null labelsToPrint is the default; arrDep defaults to Arrival when it is omitted.
+        /// A null labelsToPrint is the default; arrDep defaults to ARR when it is omitted.
         /// </summary>
-        Task<Outcome<PrintModelResponse, DataException>> PrintLabels(long idDettOrdine, long? idDettViaggio, int magId, List<string> labelsToPrint = null, EN_ARRDEP arrDep = EN_ARRDEP.Arrival);
+        Task<Outcome<PrintModelResponse, DataException>> PrintLabels(long idDettOrdine, long? idDettViaggio, int magId, List<string> labelsToPrint = null, EN_ARRDEP arrDep = EN_ARRDEP.ARR);
     }
 
 }

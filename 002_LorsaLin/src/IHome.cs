@@ -3,6 +3,10 @@ using DalraRel;
 
 namespace LorsaLin
 {
+    public interface IHomeDataPresenter
+    {
+    }
+
     /// <summary>
     /// Home screen contract; IsBusy is write-only from the presenter side.
     /// </summary>

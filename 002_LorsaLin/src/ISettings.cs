@@ -5,6 +5,10 @@ using System.Threading.Tasks;
 
 namespace LorsaLin
 {
+    public interface ISettingsDataPresenter
+    {
+    }
+
     public interface ISettingsInputActionPresenter
     {
         void ActionCheckServerStarted();

@@ -32,7 +32,7 @@ namespace LorsaLin
                 var headerKey = loginAuthHeaderKey;
                 var data_request = loginVm?.GenerateLoginRequest();
 
-                var reqPrepare = _client.PrepareDeviceRequest(method, resource, data_request);
+                _client.PrepareDeviceRequest(method, resource, data_request);
 
                 var reqOutCome = await _client.SendRequest();
                 var statusCode = (int)reqOutCome.StatusCode;

@@ -28,6 +28,7 @@ namespace LorsaLin
         HONEYWELL = 2,
         ARCHOS = 3,
         ALPS = 4,
-        OPTICON = 5
+        OPTICON = 5,
+        NEWLAND = 6
     }
 }

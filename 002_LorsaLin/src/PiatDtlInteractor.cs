@@ -94,7 +94,7 @@ namespace LorsaLin
                     // groups, and an ENABLED row in a later group replaces one found earlier.
                     foreach (var r in clp.PiatRows)
                     {
-                        if (r.STATE == EN_ROW_STATE.ENABLED)
+                        if (r.STATE == EN_ROW_STATE.TODO)
                         {
                             row = r;
                             break;
@@ -112,7 +112,7 @@ namespace LorsaLin
                 {
                     label = label.Replace("\r", "").Replace("\n", "");
 
-                    var respOutcome = await RemoteDataManager.Instance.DocDataService.ConfirmLabel(label, EN_LABEL_TYPE.ARTICOLO, EN_ARRDEP.ARRIVO, SessionManager.IdMag);
+                    var respOutcome = await RemoteDataManager.Instance.DocDataService.ConfirmLabel(label, EN_LABEL_TYPE.BCSUPCL, EN_ARRDEP.ARR, SessionManager.IdMag);
                     switch (respOutcome.Event)
                     {
                         case OutcomeEvents.success:

@@ -129,18 +129,18 @@ namespace LorsaLin
                 // ANNULLA, and done or any other state hides it.
                 switch(PiatRow.STATE)
                 {          
-                    case EN_ROW_STATE.doing:
+                    case EN_ROW_STATE.TODO:
 
                         OpeButtonText = "CONFERMA";
                         OpeButtonVisible = true;
                         OpeButtonColor = Color.FromHex(ColorUtility.ConfirmHex);
                         break;
-                    case EN_ROW_STATE.done:
+                    case EN_ROW_STATE.DONE:
 
                         OpeButtonText = "";
                         OpeButtonVisible = false;
                         break;
-                    case EN_ROW_STATE.undo:
+                    case EN_ROW_STATE.CONF:
                         OpeButtonText = "ANNULLA";
                         OpeButtonVisible = true;
                         OpeButtonColor = Color.FromHex(ColorUtility.UndoHex);
@@ -317,11 +317,11 @@ namespace LorsaLin
             Message = null;
             switch (PiatRow.STATE)
             {
-                case EN_ROW_STATE.doing:
+                case EN_ROW_STATE.TODO:
                     //conferma riga
                     await Confirm();
                     break;
-                case EN_ROW_STATE.undo:
+                case EN_ROW_STATE.CONF:
                     //annulla conferma riga
                     await Undo();
                     break;
@@ -342,7 +342,7 @@ namespace LorsaLin
 
                 // The print call needs SessionManager.IdMag to hold a value, because .Value is
                 // read here. The arrival/departure kind is always montascale.
-                var res = await RemoteDataManager.Instance.DocDataService.PrintLabels(PiatRow.IDDettOrdine,null,SessionManager.IdMag.Value,null, EN_ARRDEP.montascale);
+                var res = await RemoteDataManager.Instance.DocDataService.PrintLabels(PiatRow.IDDettOrdine,null,SessionManager.IdMag.Value,null, EN_ARRDEP.ARR);
 
                 switch (res.Event)
                 {

@@ -4,6 +4,8 @@ namespace LorsaLin
 {
     public partial class PopUpRowOpe : Rg.Plugins.Popup.Pages.PopupPage
     {
+        private PopUpRowOpe popup;
+
         /// <summary>
         /// Builds the popup in code; bindings resolve against the BindingContext the caller sets.
         /// </summary>

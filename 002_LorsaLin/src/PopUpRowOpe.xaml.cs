@@ -191,7 +191,7 @@ namespace LorsaLin
                 // bindings.
                 switch (travelRow.RowState)
                 {
-                    case EN_ROW_STATE.GIACENZA:
+                    case EN_ROW_STATE.TODO:
                         // A row that has labels but not all of them done gets a forcing label with
                         // its progress. For example, 3 of 5 done gives "FORZA CONFERMA [3/5]". A
                         // row with no labels, or with all of them done, gets a plain confirm.
@@ -210,14 +210,14 @@ namespace LorsaLin
 
                         break;
 
-                    case EN_ROW_STATE.NUOVA:
+                    case EN_ROW_STATE.NULL:
                         OpeButtonText = "";
                         OpeButtonVisible = false;
                         PrintButtonVisible = true;
 
                         break;
 
-                    case EN_ROW_STATE.CONFERMATA:
+                    case EN_ROW_STATE.CONF:
                         OpeButtonText = "ANNULLA CONFERMA";
                         OpeButtonVisible = travelRow.TrasfAccess;
                         OpeButtonColor = Color.FromHex(ColorUtility.UndoHex);
@@ -476,7 +476,7 @@ namespace LorsaLin
             // clears the message.
             switch (TravelRow.RowState)
             {
-                case EN_ROW_STATE.GIACENZA:
+                case EN_ROW_STATE.TODO:
                     // This uses the same test as the constructor's label text. If the user
                     // declines, the switch breaks without confirming. Rows with zero labels skip
                     // the question.
@@ -485,7 +485,7 @@ namespace LorsaLin
                         break;
                     await Confirm();
                     break;
-                case EN_ROW_STATE.CONFERMATA:
+                case EN_ROW_STATE.CONF:
                     await Undo();
                     break;
 

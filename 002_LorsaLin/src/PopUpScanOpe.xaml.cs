@@ -1,4 +1,5 @@
 using System;
+using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using Xamarin.Essentials;
@@ -314,7 +315,7 @@ namespace LorsaLin
                 IsBusy = true;
                 // Scanners may add CR or LF to the code, so these are stripped before it is sent.
                 label = label.Replace("\r", "").Replace("\n", "");
-                var resp = await RemoteDataManager.Instance.DocDataService.ConfirmLabel(label, EN_LABEL_TYPE.SUPPORTI, ArrDep, SessionManager.IdMag);
+                var resp = await RemoteDataManager.Instance.DocDataService.ConfirmLabel(label, EN_LABEL_TYPE.BCSUP, ArrDep, SessionManager.IdMag);
                 switch (resp.Event)
                 {
                     case OutcomeEvents.success:
@@ -549,6 +550,41 @@ namespace LorsaLin
         }
 
 
+        public string Code { get; set; }
+        /// <summary>
+        /// Created with one free slot; the animation handlers release it only when the count is
+        /// zero, so the count never rises above one.
+        /// </summary>
+        private SemaphoreSlim _isPopup = new SemaphoreSlim(1, 1);
+
+        protected override async void OnAppearingAnimationEnd()
+        {
+            // Release only when the slot is taken, to keep the count at most one.
+            if (_isPopup.CurrentCount == 0)
+            {
+                _isPopup.Release();
+            }
+            base.OnAppearingAnimationEnd();
+        }
+
+        protected override void OnDisappearingAnimationEnd()
+        {
+            if (_isPopup.CurrentCount == 0)
+            {
+                _isPopup.Release();
+            }
+            base.OnDisappearingAnimationEnd();
+        }
+
+        /// <summary>
+        /// Returning true swallows the hardware back key, so the popup closes only through its own
+        /// buttons.
+        /// </summary>
+        protected override bool OnBackButtonPressed()
+        {
+            return true;
+        }
+
         /// <summary>
         /// Switched off again here as well, so messaging stays off each time the page reappears.
         /// </summary>
@@ -566,10 +602,10 @@ namespace LorsaLin
             Message = null;
             switch (TravelRow.RowState)
             {
-                case EN_ROW_STATE.NON_CONFERMATO:
+                case EN_ROW_STATE.TODO:
                     await Confirm();
                     break;
-                case EN_ROW_STATE.CONFERMATO:
+                case EN_ROW_STATE.CONF:
                     await Undo();
                     break;
 

@@ -6,6 +6,10 @@ using Xamarin.Essentials;
 
 namespace LorsaLin
 {
+    public interface ISessionManager
+    {
+    }
+
     /// <summary>
     /// Keeps the logged-in user in memory and in Preferences: "UserLastSession" holds the current
     /// user, and "UsersSessions" holds a JSON list of every saved user.

@@ -134,7 +134,7 @@ namespace LorsaLin
             {
 
                 // Throws when travel is null; the catch below turns that into a generic error.
-                TravelRowViewModel next = travel.Rows?.Where(r => r.RowState == EN_ROW_STATE.PRELOCKED).FirstOrDefault();
+                TravelRowViewModel next = travel.Rows?.Where(r => r.RowState == EN_ROW_STATE.TODO).FirstOrDefault();
 
 
                 if (next == null)
@@ -150,7 +150,7 @@ namespace LorsaLin
                 {
                     label = label.Replace("\r", "").Replace("\n", "");
 
-                    var result = await RemoteDataManager.Instance.DocDataService.ConfirmLabel(label, EN_LABEL_TYPE.SAMPLE, arrDep,
+                    var result = await RemoteDataManager.Instance.DocDataService.ConfirmLabel(label, EN_LABEL_TYPE.BCSUP, arrDep,
                                                                                     SessionManager.IdMag);
                     switch (result.Event)
                     {

@@ -1,28 +1,14 @@
 using Xamarin.Forms;
-using Xamarin.Forms.Xaml;
-using LorsaLin.Api.Account.Model;
-using LorsaLin.Logic.Travel.ViewModel;
-using LorsaLin.Api.Account.Service;
-using Rg.Plugins.Popup.Services;
 
 namespace LorsaLin
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
-    [QueryProperty(nameof(IDViaggio), nameof(IDViaggio))]
-    [QueryProperty(nameof(IDDettViaggio), nameof(IDDettViaggio))]
-    [QueryProperty(nameof(Label), nameof(Label))]
-    [QueryProperty(nameof(StrArrDep), "ArrDep")]
     public partial class TravelPage : ContentBasePage
     {
-        public TravelPage ()
-        {
-            InitializeComponent ();
-		}
-
         /// <summary>
-        /// Builds the page in code; converters go into Resources before any binding uses them.
+        /// Builds the page in code, after the XAML has loaded the row template; converters go into
+        /// Resources before any binding uses them.
         /// </summary>
-        private void InitializeComponent()
+        private void InitializePage()
         {
             var outDateConverter = new OutDateConverter();
             var inverseBoolConverter = new InverseBoolConverter();
@@ -154,8 +140,8 @@ namespace LorsaLin
             };
             Grid.SetColumn(loadDateLabel, 0);
             Grid.SetRow(loadDateLabel, 1);
-            loadDateLabel.SetBinding(Label.TextProperty, new Binding("Travel.DataCarico", converter: outDateConverter));
-            loadDateLabel.SetDynamicResource(Label.TextColorProperty, "detailItemColorHexString");
+            loadDateLabel.SetBinding(Xamarin.Forms.Label.TextProperty, new Binding("Travel.DataCarico", converter: outDateConverter));
+            loadDateLabel.SetDynamicResource(Xamarin.Forms.Label.TextColorProperty, "detailItemColorHexString");
             datesGrid.Children.Add(loadDateLabel);
 
             var loadTimeLabel = new Label
@@ -168,7 +154,7 @@ namespace LorsaLin
             };
             Grid.SetColumn(loadTimeLabel, 1);
             Grid.SetRow(loadTimeLabel, 1);
-            loadTimeLabel.SetBinding(Label.TextProperty, new Binding("Travel.OraChiusCarico", converter: outTimeConverter));
+            loadTimeLabel.SetBinding(Xamarin.Forms.Label.TextProperty, new Binding("Travel.OraChiusCarico", converter: outTimeConverter));
             datesGrid.Children.Add(loadTimeLabel);
 
             var unloadDateLabel = new Label
@@ -179,8 +165,8 @@ namespace LorsaLin
             };
             Grid.SetColumn(unloadDateLabel, 2);
             Grid.SetRow(unloadDateLabel, 1);
-            unloadDateLabel.SetBinding(Label.TextProperty, new Binding("Travel.DataScarico", converter: outDateConverter));
-            unloadDateLabel.SetDynamicResource(Label.TextColorProperty, "detailItemColorHexString");
+            unloadDateLabel.SetBinding(Xamarin.Forms.Label.TextProperty, new Binding("Travel.DataScarico", converter: outDateConverter));
+            unloadDateLabel.SetDynamicResource(Xamarin.Forms.Label.TextColorProperty, "detailItemColorHexString");
             datesGrid.Children.Add(unloadDateLabel);
 
             var palletLabel = new Label
@@ -194,8 +180,8 @@ namespace LorsaLin
             };
             Grid.SetColumn(palletLabel, 3);
             Grid.SetRow(palletLabel, 1);
-            palletLabel.SetBinding(Label.TextProperty, "Travel.PostiPallet");
-            palletLabel.SetDynamicResource(Label.TextColorProperty, "detailItemColorHexString");
+            palletLabel.SetBinding(Xamarin.Forms.Label.TextProperty, "Travel.PostiPallet");
+            palletLabel.SetDynamicResource(Xamarin.Forms.Label.TextColorProperty, "detailItemColorHexString");
             datesGrid.Children.Add(palletLabel);
 
             docHeadGrid.Children.Add(datesGrid);
@@ -269,7 +255,7 @@ namespace LorsaLin
                 TextColor = Color.White
             };
             Grid.SetColumn(plateLabel, 1);
-            plateLabel.SetBinding(Label.TextProperty, "Travel.Targa");
+            plateLabel.SetBinding(Xamarin.Forms.Label.TextProperty, "Travel.Targa");
             plateGrid.Children.Add(plateLabel);
 
             var plateRightBox = new BoxView
@@ -296,8 +282,8 @@ namespace LorsaLin
             driver1Label.SetBinding(VisualElement.IsVisibleProperty, new Binding("Travel.Autista1", converter: objNotNullToBoolConverter));
             Grid.SetRow(driver1Label, 1);
             Grid.SetColumn(driver1Label, 1);
-            driver1Label.SetBinding(Label.TextProperty, "Travel.Autista1");
-            driver1Label.SetDynamicResource(Label.TextColorProperty, "detailItemColorHexString");
+            driver1Label.SetBinding(Xamarin.Forms.Label.TextProperty, "Travel.Autista1");
+            driver1Label.SetDynamicResource(Xamarin.Forms.Label.TextColorProperty, "detailItemColorHexString");
             docDettGrid.Children.Add(driver1Label);
 
             var driver2Label = new Label
@@ -308,8 +294,8 @@ namespace LorsaLin
             driver2Label.SetBinding(VisualElement.IsVisibleProperty, new Binding("Travel.Autista2", converter: objNotNullToBoolConverter));
             Grid.SetRow(driver2Label, 2);
             Grid.SetColumn(driver2Label, 1);
-            driver2Label.SetBinding(Label.TextProperty, "Travel.Autista2");
-            driver2Label.SetDynamicResource(Label.TextColorProperty, "detailItemColorHexString");
+            driver2Label.SetBinding(Xamarin.Forms.Label.TextProperty, "Travel.Autista2");
+            driver2Label.SetDynamicResource(Xamarin.Forms.Label.TextColorProperty, "detailItemColorHexString");
             docDettGrid.Children.Add(driver2Label);
 
             docHeadGrid.Children.Add(docDettGrid);
@@ -349,18 +335,12 @@ namespace LorsaLin
             Content = pageContentView;
         }
 
-		private void MovListView_ItemSelected(object sender, SelectedItemChangedEventArgs e)
-		{
-			// Fires again with null after the selection is cleared below; that second call must
-			// return here, and items of any other type open no popup.
-			if ((e.SelectedItem == null) || !(e.SelectedItem is Model.Viaggio.RowDoc))
-				return;
-
-            // Reads the trip from the BindingContext, which must be a TravelViewModel or the cast
-            // throws.
-            PopupNavigation.Instance.PushAsync(new TravelRowPopup(((TravelViewModel)this.BindingContext).Travel, (e.SelectedItem as Model.Viaggio.RowDoc), this.viewModel.DocCanBeEdited), true);
-
-            ((ListView)sender).SelectedItem = null;
+        /// <summary>
+        /// One row cell, made from the template that TravelPage.xaml holds.
+        /// </summary>
+        private object LoadRowTemplate()
+        {
+            return RowsList.ItemTemplate.CreateContent();
         }
     }
 }

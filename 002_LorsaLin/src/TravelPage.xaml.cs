@@ -1,17 +1,11 @@
 using System;
 using System.Windows.Input;
-using Parameters;
 using LorsaLin.BarcodeReaders;
-using LorsaLin.DataTemplates;
-using LorsaLin.WebServices;
 using DalraRel;
-using DalraRel.Logging;
 using Rg.Plugins.Popup.Services;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using DalraRel.Extensions;
-using System.Windows.Input;
 
 namespace LorsaLin
 {
@@ -28,13 +22,15 @@ namespace LorsaLin
         public TravelPage() : base(EN_PAGE.TRAVEL)
         {
             InitializeComponent();
-            _viewBinder = new TravelPageViewBinder(this);
+            InitializePage();
+            _viewBinder = new TravelPageViewBinder(this, 0);
             BindingContext = _viewBinder;
             this.SetUseSafeArea(true);
         }
         public TravelPage(int idViaggio) : base(EN_PAGE.TRAVEL)
         {
             InitializeComponent();
+            InitializePage();
             _viewBinder = new TravelPageViewBinder(this, idViaggio);
             BindingContext = _viewBinder;
             this.SetUseSafeArea(true);
@@ -48,6 +44,14 @@ namespace LorsaLin
         public void LoadByDett(string label, EN_ARRDEP arrdep, bool openDett)
         {
             _viewBinder.ExecuteLoadTravel(label, openDett, arrdep);
+        }
+
+        public TravelPageViewBinder ViewBinder
+        {
+            get
+            {
+                return (TravelPageViewBinder)BindingContext;
+            }
         }
 
         private bool PageInitilized;
@@ -174,10 +178,10 @@ namespace LorsaLin
         }
 
         /// <summary>
-        /// Parses StrArrDep with ARRIVO as the fallback, so a missing or empty direction loads as
+        /// Parses StrArrDep with ARR as the fallback, so a missing or empty direction loads as
         /// an arrival.
         /// </summary>
-        public EN_ARRDEP ArrDep => StrArrDep?.ToEnum(EN_ARRDEP.ARRIVO) ?? EN_ARRDEP.ARRIVO;
+        public EN_ARRDEP ArrDep => StrArrDep?.ToEnum(EN_ARRDEP.ARR) ?? EN_ARRDEP.ARR;
 
         #endregion
 

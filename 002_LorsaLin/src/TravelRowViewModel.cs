@@ -100,7 +100,7 @@ namespace LorsaLin
                 // Counts are taken from the server label list at load time, for example 5 labels
                 // with 2 CONFIRMED give 5 and 2, and are later overwritten by confirm results.
                 TotLabels = travelRow.Labels != null ? travelRow.Labels.Count : 0;
-                TotDoneLabels = travelRow.Labels != null ? travelRow.Labels.Where(l => l.State == EN_LABEL_STATE.CONFIRMED).Count(): 0;
+                TotDoneLabels = travelRow.Labels != null ? travelRow.Labels.Where(l => l.State == EN_LABEL_STATE.CON).Count(): 0;
 
                 Ordine = travelRow.DettOrdine;
                 OrdineTratta = travelRow.DettOrdineTratta;

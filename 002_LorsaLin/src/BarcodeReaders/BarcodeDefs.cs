@@ -28,15 +28,15 @@ namespace LorsaLin.BarcodeReaders
                 // comparison here is case-sensitive, unlike GetBCRAFType.
                 string barcodePrefix = barcode.Length > 3 ? barcode.Substring(0, 3) : null;
 
-                vals.Add(EN_BARCODE_FIELDS.BCOriginal, barcode); 
+                vals.Add(EN_BARCODE_FIELDS.BUFFER, barcode); 
 
                 if (barcode.Length > 3)
                 {
                     switch (barcodePrefix)
                     {
                         //BCRAF6-----------------------------------
-                        case RLAConst.BARCODE_PREFIX_ARRIVAL:
-                        case RLAConst.BARCODE_PREFIX_DEPARTURE:
+                        case RENVEVIAConst.BARCODE_DOCIN_PREFIX:
+                        case RENVEVIAConst.BARCODE_DOCOUT_PREFIX:
                             {
                                 // After the prefix the body is split on '@' as
                                 // doctype@yyyymmdd@code, so "TYPE@20240115@ABC" gives Date
@@ -47,7 +47,7 @@ namespace LorsaLin.BarcodeReaders
                                 {
                                     break;
                                 }
-                                EN_BARCODE_DOCTYPE bType = list[0].ToEnum(EN_BARCODE_DOCTYPE.NONE);
+                                EN_BARCODE_DOCTYPE bType = list[0].ToEnum(EN_BARCODE_DOCTYPE.NULL);
                                 
 
                                 // Date and code are read only when all three parts are present;
@@ -57,11 +57,11 @@ namespace LorsaLin.BarcodeReaders
 
                                 // An unknown document type adds no fields, leaving only BCOriginal
                                 // in the map.
-                                if (bType != EN_BARCODE_DOCTYPE.NONE)
+                                if (bType != EN_BARCODE_DOCTYPE.NULL)
                                 {
-                                    vals.Add(EN_BARCODE_FIELDS.DocType, bType);
-                                    vals.Add(EN_BARCODE_FIELDS.Code, code);
-                                    vals.Add(EN_BARCODE_FIELDS.Date, date);
+                                    vals.Add(EN_BARCODE_FIELDS.DOCTYPE, bType);
+                                    vals.Add(EN_BARCODE_FIELDS.NDOC, code);
+                                    vals.Add(EN_BARCODE_FIELDS.DATADOC, date);
 
                                     break;
                                 }
@@ -70,11 +70,11 @@ namespace LorsaLin.BarcodeReaders
 
                         //BCRAF6-----------------------------------
                         //BCRAF8-----------------------------------
-                        case RLAConst.BARCODE_PREFIX_PRINTER:
+                        case RENVEVIAConst.BARCODE_PRINTER_PREFIX:
                             {
                                 // Everything after the prefix, trimmed, is the printer code.
                                 string printerCode = barcode.Remove(0, barcodePrefix.Length).Trim();
-                                vals.Add(EN_BARCODE_FIELDS.PrinterCode, printerCode);
+                                vals.Add(EN_BARCODE_FIELDS.PRINTERID, printerCode);
                             }
                             
                             break;
@@ -99,7 +99,7 @@ namespace LorsaLin.BarcodeReaders
         {
             if (string.IsNullOrWhiteSpace(barcode) || !barcode.HasBarcodePrefix()) return barcode;
 
-            return barcode.Remove(0, RLAConst.BARCODE_PREFIX_LENGTH);
+            return barcode.Remove(0, RENVEVIAConst.BARCODE_PREFIX_LEN);
         }
 
         /// <summary>
@@ -107,14 +107,14 @@ namespace LorsaLin.BarcodeReaders
         /// </summary>
         public static EN_BARCODE_TYPE GetBCRAFType(this string barcode)
         {
-            if (string.IsNullOrWhiteSpace(barcode) || !barcode.HasBarcodePrefix()) return EN_BARCODE_TYPE.NONE;
+            if (string.IsNullOrWhiteSpace(barcode) || !barcode.HasBarcodePrefix()) return EN_BARCODE_TYPE.NULL;
 
-            return barcode.Substring(0, RLAConst.BARCODE_PREFIX_LENGTH).ToUpper() switch
+            return barcode.Substring(0, RENVEVIAConst.BARCODE_PREFIX_LEN).ToUpper() switch
             {
-                RLAConst.BARCODE_PREFIX_ARRIVAL => EN_BARCODE_TYPE.ARR,
-                RLAConst.BARCODE_PREFIX_DEPARTURE => EN_BARCODE_TYPE.DEPT,
-                RLAConst.BARCODE_PREFIX_PRINTER => EN_BARCODE_TYPE.PRINTER,
-                _ => EN_BARCODE_TYPE.NONE
+                RENVEVIAConst.BARCODE_DOCIN_PREFIX => EN_BARCODE_TYPE.BCDOCIN,
+                RENVEVIAConst.BARCODE_DOCOUT_PREFIX => EN_BARCODE_TYPE.BCDOCOUT,
+                RENVEVIAConst.BARCODE_PRINTER_PREFIX => EN_BARCODE_TYPE.BCPRT,
+                _ => EN_BARCODE_TYPE.NULL
             };
         }
 
@@ -129,10 +129,10 @@ namespace LorsaLin.BarcodeReaders
         /// </summary>
         public static bool HasBarcodePrefix(this string barcode)
         {
-            if (string.IsNullOrWhiteSpace(barcode) || barcode.Length <= RLAConst.BARCODE_PREFIX_LENGTH) return false;
+            if (string.IsNullOrWhiteSpace(barcode) || barcode.Length <= RENVEVIAConst.BARCODE_PREFIX_LEN) return false;
 
-            var pref = barcode.Substring(0, RLAConst.BARCODE_PREFIX_LENGTH)?.ToUpper();
-            return RLAConst.BARCODE_PREFIX_LIST.Contains(pref);
+            var pref = barcode.Substring(0, RENVEVIAConst.BARCODE_PREFIX_LEN)?.ToUpper();
+            return RENVEVIAConst.BARCODE_PREFIX_LIST.Contains(pref);
         }
     }
 }

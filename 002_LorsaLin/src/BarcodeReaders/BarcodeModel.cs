@@ -49,15 +49,15 @@ namespace LorsaLin.BarcodeReaders
         /// </summary>
         public bool IsParsed => Vals != null && Vals.Count > 0;
 
-        public bool IsPrinterSet => IsParsed && Vals.ContainsKey(EN_BARCODE_FIELDS.PrinterCode);
+        public bool IsPrinterSet => IsParsed && Vals.ContainsKey(EN_BARCODE_FIELDS.PRINTERID);
 
         public string ParsedPrinterCode
         {
             get
             {
-                if (!IsParsed || !Vals.ContainsKey(EN_BARCODE_FIELDS.PrinterCode)) return null;
+                if (!IsParsed || !Vals.ContainsKey(EN_BARCODE_FIELDS.PRINTERID)) return null;
 
-                return Vals[EN_BARCODE_FIELDS.PrinterCode].ToString();
+                return Vals[EN_BARCODE_FIELDS.PRINTERID].ToString();
             }
         }
 
