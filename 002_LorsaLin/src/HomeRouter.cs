@@ -24,13 +24,13 @@ namespace LorsaLin
 
         public void GoToArrParPage()
         {
-            // The relative route first pops to the parent, then pushes the named page.
-            Shell.Current.GoToAsync("../ArrDepPage");
+            // Pushes the registered page on top of Home.
+            Shell.Current.GoToAsync("/ArrDepPage");
         }
 
         public void GoToDirArrPage()
         {
-            Shell.Current.GoToAsync("../DirArrPage");
+            Shell.Current.GoToAsync("/DirArrPage");
         }
 
         public void GoToPickPage()

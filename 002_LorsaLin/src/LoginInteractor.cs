@@ -38,6 +38,8 @@ namespace LorsaLin
                             {
                                 if (keyOutcome.Element.Success)
                                 {
+                                    // The platform the user works on comes with the login parameters.
+                                    SessionManager.IdMag = keyOutcome.Element.Parameters != null && keyOutcome.Element.Parameters.TryGetValue("IdMag", out var idMag) ? idMag.ToIntN() : null;
                                     _presenter.ActionLoginEndedWithSuccess(keyOutcome.Element.User);
                                 }
                                 else

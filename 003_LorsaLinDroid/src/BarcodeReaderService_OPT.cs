@@ -5,8 +5,11 @@ using LorsaLin.Views;
 using System;
 using Xamarin.Forms;
 
+[assembly: Xamarin.Forms.Dependency(typeof(LorsaLin.Droid.BarcodeReaderService_OPT))]
 namespace LorsaLin.Droid
 {
+    using BarcodeManager = Com.Extbcr.Scannersdk.BarcodeManager;
+
     /// <summary>
     /// Bridges the Opticon SDK listener callbacks to .NET events. Each callback raises its event
     /// without a null check, so every event must have a subscriber before the listener is added to

@@ -30,7 +30,7 @@ namespace LorsaLin.Droid
         private static readonly Dictionary<EN_MANUFACTORER, IntentClass> IntentDefs = new Dictionary<EN_MANUFACTORER, IntentClass>() 
         {
             { 
-                EN_MANUFACTORER.MANUFACTORER_OPTICON, 
+                EN_MANUFACTORER.OPTICON, 
                 new IntentClass
                 {
                     INTENT_CATEGORY = "com.opticon.decode.wedge.category",
@@ -41,7 +41,7 @@ namespace LorsaLin.Droid
                 }
             },
                 {
-                EN_MANUFACTORER.MANUFACTORER_NEWLAND,
+                EN_MANUFACTORER.NEWLAND,
                 new IntentClass
                 {
                     INTENT_CATEGORY = "android.intent.category.DEFAULT",
@@ -56,7 +56,7 @@ namespace LorsaLin.Droid
                 }
             },
             { 
-                EN_MANUFACTORER.MANUFACTORER_NORMAL, 
+                EN_MANUFACTORER.ZEBRA, 
                 new IntentClass
                 {
                     SOURCE_TAG = "com.motorolasolutions.emdk.datawedge.source",
@@ -202,7 +202,7 @@ namespace LorsaLin.Droid
                 {
                     RegisterScan();
                     // Only Newland needs a configuration broadcast after registration.
-                    if (App.MANUFACTORER == EN_MANUFACTORER.MANUFACTORER_NEWLAND)
+                    if (App.MANUFACTORER == EN_MANUFACTORER.NEWLAND)
                         ConfigNewLandScan();
                 }
                 IsReaderReady = true;

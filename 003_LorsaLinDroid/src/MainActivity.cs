@@ -44,6 +44,8 @@ namespace LorsaLin.Droid
             BarcodeReaderService_OPT.Init(ApplicationContext);
 
             DownloadAppService.Init(this);
+            NetworkService.Init(this);
+            PlaySoundService.Init(this);
 
             
             Xamarin.Forms.Forms.Init(this, savedInstanceState);

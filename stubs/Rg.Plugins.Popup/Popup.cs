@@ -65,6 +65,7 @@ namespace Rg.Plugins.Popup.Services
             {
                 lock (stack) stack.Add(page);
                 page.Parent = Application.Current;
+                page.IsPlatformEnabled = true;
                 Console.WriteLine("POPUP: " + page.GetType().FullName);
                 page.SendAppearing();
                 page.AppearingAnimationEnd();

@@ -127,7 +127,7 @@ namespace Xamarin.Essentials
 
     public static class AppInfo
     {
-        public static string PackageName => "com.lorsalin.droid";
+        public static string PackageName => "it.obteren.rlaclient";
 
         public static Version Version { get; } = new Version(1, 0);
 

@@ -1,0 +1,116 @@
+using System;
+using System.Linq;
+using Android.App;
+using Android.Content;
+using LorsaLin.Droid;
+using Rg.Plugins.Popup.Services;
+using Server;
+using Xamarin.Forms;
+using Xunit;
+
+namespace LorsaLin.Tests
+{
+    /// <summary>
+    /// Drives the app as a user would, on the headless device, against the backend replacement.
+    /// </summary>
+    public static class Driver
+    {
+        public static BackendServer Server { get; private set; }
+
+        static Driver()
+        {
+            TestData.UseTempFolder();
+        }
+
+        /// <summary>
+        /// A new empty device and fresh server data; the app is then started.
+        /// </summary>
+        public static Page StartClean(string manufacturer = "Zebra")
+        {
+            TestData.UseTempFolder();
+            Environment.SetEnvironmentVariable("LORSALIN_MANUFACTURER", manufacturer);
+            Server?.Stop();
+            Server = BackendServer.Start(0);
+            SessionManager.ServerIP = "127.0.0.1";
+            SessionManager.ServerPort = Server.Port;
+            return Restart();
+        }
+
+        /// <summary>
+        /// What Android does when the app is started again: a new MainActivity.
+        /// </summary>
+        public static Page Restart()
+        {
+            HeadlessDevice.AlertAnswer = true;
+            HeadlessDevice.RunOnUiThread(() => BarcodeManager.NewInstance());
+            HeadlessDevice.Launch<MainActivity>();
+            HeadlessDevice.WaitIdle();
+            return HeadlessDevice.CurrentPage;
+        }
+
+        public static T WaitForPage<T>() where T : Page
+        {
+            Assert.True(HeadlessDevice.WaitFor(() => HeadlessDevice.CurrentPage is T), "expected " + typeof(T).Name + ", shown " + HeadlessDevice.CurrentPage?.GetType().Name);
+            return (T)HeadlessDevice.CurrentPage;
+        }
+
+        public static HomePage Login(string user = "mario", string password = "mario1")
+        {
+            var page = StartClean() as LoginPage ?? WaitForPage<LoginPage>();
+            TypeCredentials(page, user, password);
+            return WaitForPage<HomePage>();
+        }
+
+        public static void TypeCredentials(LoginPage page, string user, string password)
+        {
+            Ui(() =>
+            {
+                var binder = (LoginPageViewBinder)page.BindingContext;
+                binder.LoginUser = user;
+                binder.LoginPassword = password;
+                binder.LoginCommand.Execute(null);
+            });
+        }
+
+        public static void Ui(Action action) => HeadlessDevice.RunOnUiThread(action);
+
+        public static T Ui<T>(Func<T> func) => HeadlessDevice.RunOnUiThread(func);
+
+        public static void Wait(Func<bool> condition, string what)
+        {
+            Assert.True(HeadlessDevice.WaitFor(condition), "timed out waiting for " + what);
+        }
+
+        public static bool Printed(string text) => HeadlessDevice.Output.Any(l => l.Contains(text));
+
+        /// <summary>
+        /// A scan as the DataWedge service of a Zebra-like terminal broadcasts it.
+        /// </summary>
+        public static void ScanZebra(string data)
+        {
+            var intent = new Intent("barcodescanner.RECVR");
+            intent.PutExtra("com.solutions.emdk.datawedge.data_string", data);
+            intent.PutExtra("com.motorolasolutions.emdk.datawedge.label_type", "LABEL-TYPE-CODE128");
+            HeadlessDevice.SendBroadcast(intent);
+            HeadlessDevice.WaitIdle();
+        }
+
+        public static T TopPopup<T>() where T : Page
+        {
+            Wait(() => PopupNavigation.Instance.PopupStack.LastOrDefault() is T, typeof(T).Name);
+            return (T)(Page)PopupNavigation.Instance.PopupStack.Last();
+        }
+
+        /// <summary>
+        /// Taps OK (or Sì) on the message popup on top and gives its text.
+        /// </summary>
+        public static string AnswerMessage(bool yes = true)
+        {
+            var popup = TopPopup<PopUpMsg>();
+            var text = popup.Question;
+            Ui(() => (yes ? popup.OkCommand : popup.CancelCommand).Execute(null));
+            Wait(() => !PopupNavigation.Instance.PopupStack.Contains(popup), "the message to close");
+            return text;
+        }
+    }
+}
