@@ -28,11 +28,13 @@ namespace LorsaLin.Tests
         public static Page StartClean(string manufacturer = "Zebra")
         {
             TestData.UseTempFolder();
+            SessionManager.Instance.CleanUserData();
             Environment.SetEnvironmentVariable("LORSALIN_MANUFACTURER", manufacturer);
             Server?.Stop();
             Server = BackendServer.Start(0);
             SessionManager.ServerIP = "127.0.0.1";
             SessionManager.ServerPort = Server.Port;
+            RemoteDataManager.NewInstance();
             return Restart();
         }
 
@@ -81,7 +83,12 @@ namespace LorsaLin.Tests
             Assert.True(HeadlessDevice.WaitFor(condition), "timed out waiting for " + what);
         }
 
-        public static bool Printed(string text) => HeadlessDevice.Output.Any(l => l.Contains(text));
+        /// <summary>
+        /// How many lines the device has printed so far, to look only at what follows.
+        /// </summary>
+        public static int Mark() => HeadlessDevice.Output.Count;
+
+        public static bool Printed(string text, int from = 0) => HeadlessDevice.Output.Skip(from).Any(l => l.Contains(text));
 
         /// <summary>
         /// A scan as the DataWedge service of a Zebra-like terminal broadcasts it.
