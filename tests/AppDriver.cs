@@ -56,9 +56,9 @@ namespace LorsaLin.Tests
             return (T)HeadlessDevice.CurrentPage;
         }
 
-        public static HomePage Login(string user = "mario", string password = "mario1")
+        public static HomePage Login(string user = "mario", string password = "mario1", string manufacturer = "Zebra")
         {
-            var page = StartClean() as LoginPage ?? WaitForPage<LoginPage>();
+            var page = StartClean(manufacturer) as LoginPage ?? WaitForPage<LoginPage>();
             TypeCredentials(page, user, password);
             return WaitForPage<HomePage>();
         }
@@ -71,6 +71,19 @@ namespace LorsaLin.Tests
                 binder.LoginUser = user;
                 binder.LoginPassword = password;
                 binder.LoginCommand.Execute(null);
+            });
+        }
+
+        /// <summary>
+        /// Taps an entry of the flyout menu.
+        /// </summary>
+        public static void OpenFromFlyout(string title)
+        {
+            Ui(() =>
+            {
+                var shell = Shell.Current;
+                var content = shell.Items.SelectMany(i => i.Items).SelectMany(s => s.Items).Single(c => c.Title == title);
+                ((IShellController)shell).OnFlyoutItemSelected(content);
             });
         }
 

@@ -64,11 +64,13 @@ namespace LorsaLin.Droid
         protected override void OnPause()
         {
             base.OnPause();
+            BarcodeManager.Instance.Pause();
         }
 
         protected override void OnResume()
         {
             base.OnResume();
+            BarcodeManager.Instance.Resume();
         }
 
     }
