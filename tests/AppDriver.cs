@@ -17,6 +17,8 @@ namespace LorsaLin.Tests
     {
         public static BackendServer Server { get; private set; }
 
+        static bool launched;
+
         static Driver()
         {
             TestData.UseTempFolder();
@@ -27,6 +29,7 @@ namespace LorsaLin.Tests
         /// </summary>
         public static Page StartClean(string manufacturer = "Zebra")
         {
+            EndProcess();
             TestData.UseTempFolder();
             SessionManager.Instance.CleanUserData();
             Environment.SetEnvironmentVariable("LORSALIN_MANUFACTURER", manufacturer);
@@ -35,7 +38,7 @@ namespace LorsaLin.Tests
             SessionManager.ServerIP = "127.0.0.1";
             SessionManager.ServerPort = Server.Port;
             RemoteDataManager.NewInstance();
-            return Restart();
+            return Launch();
         }
 
         /// <summary>
@@ -43,8 +46,33 @@ namespace LorsaLin.Tests
         /// </summary>
         public static Page Restart()
         {
+            EndProcess();
+            return Launch();
+        }
+
+        /// <summary>
+        /// What the end of the app's process takes with it: its popups and its scanner manager.
+        /// </summary>
+        static void EndProcess()
+        {
+            while (PopupNavigation.Instance.PopupStack.Count > 0)
+                HeadlessDevice.RunOnUiThread(() => PopupNavigation.Instance.PopAsync());
+            if (launched)
+                HeadlessDevice.RunOnUiThread(async () =>
+                {
+                    await BarcodeManager.Instance.Dispose();
+                    DependencyService.Get<IBarcodeScanService>().ScanDataCollected = null;
+                    DependencyService.Get<IBarcodeReaderService_OPT>().ScanDataCollected = null;
+                });
+        }
+
+        static Page Launch()
+        {
             HeadlessDevice.AlertAnswer = true;
-            HeadlessDevice.RunOnUiThread(() => BarcodeManager.NewInstance());
+            // The first scanner manager is made by the app itself.
+            if (launched)
+                HeadlessDevice.RunOnUiThread(() => BarcodeManager.NewInstance());
+            launched = true;
             HeadlessDevice.Launch<MainActivity>();
             HeadlessDevice.WaitIdle();
             return HeadlessDevice.CurrentPage;
@@ -87,13 +115,29 @@ namespace LorsaLin.Tests
             });
         }
 
+        /// <summary>
+        /// Taps a row of the list on the page.
+        /// </summary>
+        public static void Tap(Element page, object item)
+        {
+            Ui(() => page.Descendants().OfType<ListView>().First(l => l.IsVisible).SelectedItem = item);
+        }
+
+        /// <summary>
+        /// Taps the button with that text.
+        /// </summary>
+        public static void Click(Element page, string text)
+        {
+            Ui(() => page.Descendants().OfType<Button>().Single(b => b.Text == text && b.IsVisible).SendClicked());
+        }
+
         public static void Ui(Action action) => HeadlessDevice.RunOnUiThread(action);
 
         public static T Ui<T>(Func<T> func) => HeadlessDevice.RunOnUiThread(func);
 
         public static void Wait(Func<bool> condition, string what)
         {
-            Assert.True(HeadlessDevice.WaitFor(condition), "timed out waiting for " + what);
+            Assert.True(HeadlessDevice.WaitFor(condition), "timed out waiting for " + what + "; last lines: " + string.Join(" | ", HeadlessDevice.Output.Skip(Math.Max(0, HeadlessDevice.Output.Count - 8))));
         }
 
         /// <summary>

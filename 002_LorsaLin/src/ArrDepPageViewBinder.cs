@@ -128,6 +128,7 @@ namespace LorsaLin
             {
                 _ArrDepToShow = value;
                 OnPropertyChanged("ArrDepToShow");
+                ListVisible = value?.Count > 0;
             }
         }
 

@@ -472,7 +472,7 @@ namespace LorsaLin
         {
             Message = null;
 
-            // Only GIACENZA and CONFERMATA trigger an operation. In other states the click just
+            // Only TODO and CONF trigger an operation. In other states the click just
             // clears the message.
             switch (TravelRow.RowState)
             {

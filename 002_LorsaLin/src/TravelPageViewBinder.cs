@@ -260,8 +260,7 @@ namespace LorsaLin
 
         /// <summary>
         /// Reapplies the current tab's colours and raises change notifications for the bound names.
-        /// Travel must not be null here because its IDViaggio is read for the title. It also ends
-        /// the pull-to-refresh spinner.
+        /// With no trip loaded the title shows no id. It also ends the pull-to-refresh spinner.
         /// </summary>
         public void Refresh()
         {
@@ -270,7 +269,7 @@ namespace LorsaLin
             else
                 showDone();
 
-            _currentPage.Title = "Viaggio: " + Travel.IDViaggio.ToString();
+            _currentPage.Title = "Viaggio: " + Travel?.IDViaggio.ToString();
             OnPropertyChanged("Travel");
             OnPropertyChanged("Doc");
             OnPropertyChanged("ToDoButtonText");
