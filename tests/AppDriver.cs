@@ -51,19 +51,28 @@ namespace LorsaLin.Tests
         }
 
         /// <summary>
-        /// What the end of the app's process takes with it: its popups and its scanner manager.
+        /// What the end of the app's process takes with it: its popups, its activities and its
+        /// scanner manager, whose service forgets it.
         /// </summary>
         static void EndProcess()
         {
             while (PopupNavigation.Instance.PopupStack.Count > 0)
                 HeadlessDevice.RunOnUiThread(() => PopupNavigation.Instance.PopAsync());
-            if (launched)
-                HeadlessDevice.RunOnUiThread(async () =>
-                {
-                    await BarcodeManager.Instance.Dispose();
-                    DependencyService.Get<IBarcodeScanService>().ScanDataCollected = null;
+            if (!launched)
+                return;
+            while (HeadlessDevice.CurrentActivity != null)
+            {
+                HeadlessDevice.CurrentActivity.Finish();
+                HeadlessDevice.WaitIdle();
+            }
+            HeadlessDevice.RunOnUiThread(async () =>
+            {
+                await BarcodeManager.Instance.Dispose();
+                if (App.MANUFACTORER == EN_MANUFACTORER.OPTICON)
                     DependencyService.Get<IBarcodeReaderService_OPT>().ScanDataCollected = null;
-                });
+                else if (App.MANUFACTORER != EN_MANUFACTORER.HONEYWELL)
+                    DependencyService.Get<IBarcodeScanService>().ScanDataCollected = null;
+            });
         }
 
         static Page Launch()

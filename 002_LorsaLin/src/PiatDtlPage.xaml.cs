@@ -11,8 +11,8 @@ namespace LorsaLin
 
     [QueryProperty(nameof(IDCliente), nameof(IDCliente))]
     [QueryProperty(nameof(IDProd), nameof(IDProd))]
-    [QueryProperty(nameof(IDPiat), nameof(IDPiat))]
     [QueryProperty(nameof(DateRif), nameof(DateRif))]
+    [QueryProperty(nameof(IDPiat), nameof(IDPiat))]
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class PiatDtlPage : ContentBasePage
     {

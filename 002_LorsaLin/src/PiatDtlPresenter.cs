@@ -133,7 +133,8 @@ namespace LorsaLin
                 ((Page)_view.CurrentPage).IsBusy = false;
 
                 App.PlaySuccess();
-                _view.Refresh();
+                // Reloaded, so the rows show the label counts and states the server now holds.
+                ActionLoadPiatDetail(DateRif, IDCliente, IDProd, IDPiat);
             }
             catch (Exception ex)
             {

@@ -341,7 +341,7 @@ namespace LorsaLin
 
 
                 // The print call needs SessionManager.IdMag to hold a value, because .Value is
-                // read here. The arrival/departure kind is always montascale.
+                // read here. The arrival/departure kind is always ARR.
                 var res = await RemoteDataManager.Instance.DocDataService.PrintLabels(PiatRow.IDDettOrdine,null,SessionManager.IdMag.Value,null, EN_ARRDEP.ARR);
 
                 switch (res.Event)
