@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Reflection;
 using Android.App;
 using Android.Content;
 using LorsaLin.Droid;
@@ -56,6 +57,7 @@ namespace LorsaLin.Tests
         /// </summary>
         static void EndProcess()
         {
+            HeadlessDevice.WaitIdle();
             while (PopupNavigation.Instance.PopupStack.Count > 0)
                 HeadlessDevice.RunOnUiThread(() => PopupNavigation.Instance.PopAsync());
             if (!launched)
@@ -78,9 +80,8 @@ namespace LorsaLin.Tests
         static Page Launch()
         {
             HeadlessDevice.AlertAnswer = true;
-            // The first scanner manager is made by the app itself.
-            if (launched)
-                HeadlessDevice.RunOnUiThread(() => BarcodeManager.NewInstance());
+            // A new process has no scanner manager yet: the app makes it when it resumes.
+            typeof(BarcodeManager).GetField("_Instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
             launched = true;
             HeadlessDevice.Launch<MainActivity>();
             HeadlessDevice.WaitIdle();
@@ -146,7 +147,8 @@ namespace LorsaLin.Tests
 
         public static void Wait(Func<bool> condition, string what)
         {
-            Assert.True(HeadlessDevice.WaitFor(condition), "timed out waiting for " + what + "; last lines: " + string.Join(" | ", HeadlessDevice.Output.Skip(Math.Max(0, HeadlessDevice.Output.Count - 8))));
+            Assert.True(HeadlessDevice.WaitFor(condition), "timed out waiting for " + what + "; last lines: " + string.Join(" | ", HeadlessDevice.Output.Skip(Math.Max(0, HeadlessDevice.Output.Count - 8)))
+                + "; errors: " + string.Join(" | ", HeadlessDevice.Errors));
         }
 
         /// <summary>

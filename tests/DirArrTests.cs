@@ -44,9 +44,10 @@ namespace LorsaLin.Tests
             Assert.Equal((3, 2), (kiwi.DataInt1, kiwi.DataInt2));
             Assert.Equal(1, kiwi.DataDiff);
 
-            Driver.Ui(() => binder.DateRif = DateTime.Today.AddDays(5));
+            void PickDate(DateTime date) => Driver.Ui(() => page.FindByName<DatePicker>("DatePicketCtrl").Date = date);
+            PickDate(DateTime.Today.AddDays(5));
             Driver.Wait(() => binder.DirArrToShow?.Count == 0, "no arrivals on another date");
-            Driver.Ui(() => binder.DateRif = DateTime.Today);
+            PickDate(DateTime.Today);
             Driver.Wait(() => binder.DirArrToShow?.Count == 2, "today's arrivals again");
             Driver.Ui(() => binder.ReloadCommand.Execute(null));
             Driver.Wait(() => binder.DirArrToShow?.Count == 2, "the reload");

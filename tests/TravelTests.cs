@@ -70,11 +70,13 @@ namespace LorsaLin.Tests
             Assert.Equal(3, Shown(page).Length);
             Assert.False(binder.EmptyMessageVisible);
 
-            Driver.Ui(() => binder.DateRif = DateTime.Today.AddDays(1));
+            void PickDate(DateTime date) => Driver.Ui(() => page.FindByName<DatePicker>("DatePicketCtrl").Date = date);
+            PickDate(DateTime.Today.AddDays(1));
             Driver.Wait(() => Shown(page).SequenceEqual(new long[] { 200, 300 }), "tomorrow's arrivals");
-            Driver.Ui(() => binder.DateRif = DateTime.Today.AddDays(30));
+            PickDate(DateTime.Today.AddDays(30));
             Driver.Wait(() => binder.EmptyMessageVisible, "LISTA VUOTA");
-            Driver.Ui(() => binder.DateRif = DateTime.Today);
+            PickDate(DateTime.Today);
+            HeadlessDevice.WaitIdle();
             Driver.Ui(() => binder.ReloadCommand.Execute(null));
             Driver.Wait(() => Shown(page).Length == 3, "the reload");
         }

@@ -138,26 +138,24 @@ namespace Xamarin.Essentials
 
     public enum PermissionStatus { Unknown, Denied, Disabled, Granted, Restricted }
 
+    /// <summary>The device keeps what the user granted, in the data folder.</summary>
     public static class Permissions
     {
-        static readonly Dictionary<Type, PermissionStatus> statuses = new Dictionary<Type, PermissionStatus>();
+        static readonly FileStore store = new FileStore("permissions.json");
 
         public abstract class BasePermission { }
         public class StorageRead : BasePermission { }
         public class StorageWrite : BasePermission { }
 
         public static Task<PermissionStatus> CheckStatusAsync<TPermission>() where TPermission : BasePermission, new()
-        {
-            lock (statuses)
-                return Task.FromResult(statuses.TryGetValue(typeof(TPermission), out var s) ? s : PermissionStatus.Unknown);
-        }
+            => Task.FromResult(Enum.TryParse(store.Get(typeof(TPermission).Name), out PermissionStatus s) ? s : PermissionStatus.Unknown);
 
         /// <summary>The user's answer to the request: granted unless LORSALIN_PERMISSIONS says Denied.</summary>
         public static Task<PermissionStatus> RequestAsync<TPermission>() where TPermission : BasePermission, new()
         {
             var denied = string.Equals(Environment.GetEnvironmentVariable("LORSALIN_PERMISSIONS"), "Denied", StringComparison.OrdinalIgnoreCase);
             var status = denied ? PermissionStatus.Denied : PermissionStatus.Granted;
-            lock (statuses) statuses[typeof(TPermission)] = status;
+            store.Set(typeof(TPermission).Name, status.ToString());
             return Task.FromResult(status);
         }
     }
