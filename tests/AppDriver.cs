@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.Reflection;
 using Android.App;
-using Android.Content;
 using LorsaLin.Droid;
 using Rg.Plugins.Popup.Services;
 using Server;
@@ -163,10 +162,7 @@ namespace LorsaLin.Tests
         /// </summary>
         public static void ScanZebra(string data)
         {
-            var intent = new Intent("barcodescanner.RECVR");
-            intent.PutExtra("com.solutions.emdk.datawedge.data_string", data);
-            intent.PutExtra("com.motorolasolutions.emdk.datawedge.label_type", "LABEL-TYPE-CODE128");
-            HeadlessDevice.SendBroadcast(intent);
+            HeadlessDevice.ScanDataWedge(data);
             HeadlessDevice.WaitIdle();
         }
 

@@ -80,6 +80,15 @@ namespace Android.App
         /// <summary>Sends a broadcast as another app (e.g. DataWedge) would; delivery is on the UI thread.</summary>
         public static void SendBroadcast(Intent intent) => Application.Context.SendBroadcast(intent);
 
+        /// <summary>The trigger of a Zebra-like terminal: DataWedge broadcasts what the scanner read.</summary>
+        public static void ScanDataWedge(string data)
+        {
+            var intent = new Intent("barcodescanner.RECVR");
+            intent.PutExtra("com.solutions.emdk.datawedge.data_string", data);
+            intent.PutExtra("com.motorolasolutions.emdk.datawedge.label_type", "LABEL-TYPE-CODE128");
+            SendBroadcast(intent);
+        }
+
         /// <summary>Queues the action on the UI thread.</summary>
         public static void Post(Action action)
         {
