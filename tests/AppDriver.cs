@@ -19,11 +19,6 @@ namespace LorsaLin.Tests
 
         static bool launched;
 
-        static Driver()
-        {
-            TestData.UseTempFolder();
-        }
-
         /// <summary>
         /// A new empty device and fresh server data; the app is then started.
         /// </summary>

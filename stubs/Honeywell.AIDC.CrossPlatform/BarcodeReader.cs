@@ -65,8 +65,6 @@ namespace Honeywell.AIDC.CrossPlatform
             public string Postal2DMode_Usps => "USPS";
         }
 
-        readonly string name;
-        readonly Dictionary<string, object> settings = new Dictionary<string, object>();
         public event EventHandler<BarcodeDataArgs> BarcodeDataReady;
         public bool IsReaderOpened { get; private set; }
         public SettingKeysList SettingKeys { get; } = new SettingKeysList();
@@ -75,7 +73,6 @@ namespace Honeywell.AIDC.CrossPlatform
         public BarcodeReader(string scannerName, object context)
         {
             if (scannerName != Device.ReaderName) throw new ArgumentException("No reader " + scannerName);
-            name = scannerName;
         }
 
         public static Task<IList<BarcodeReaderInfo>> GetConnectedBarcodeReaders(object context)
@@ -102,9 +99,7 @@ namespace Honeywell.AIDC.CrossPlatform
 
         public Task<Result> SetAsync(IDictionary<string, object> values)
         {
-            if (!IsReaderOpened) return Task.FromResult(new Result(Result.Codes.READER_NOT_OPENED));
-            foreach (var kv in values) settings[kv.Key] = kv.Value;
-            return Task.FromResult(new Result(Result.Codes.SUCCESS));
+            return Task.FromResult(new Result(IsReaderOpened ? Result.Codes.SUCCESS : Result.Codes.READER_NOT_OPENED));
         }
 
         internal void Raise(BarcodeDataArgs e) => BarcodeDataReady?.Invoke(this, e);

@@ -14,9 +14,7 @@ namespace Rg.Plugins.Popup
 {
     public static class Popup
     {
-        public static bool IsInitialized { get; private set; }
-
-        public static void Init(object context, object bundle = null) => IsInitialized = true;
+        public static void Init(object context, object bundle = null) { }
     }
 }
 

@@ -93,7 +93,7 @@ namespace Xamarin.Essentials
     public static class Connectivity
     {
         /// <summary>The host's network is taken as the device's: Internet.</summary>
-        public static NetworkAccess NetworkAccess { get; set; } = NetworkAccess.Internet;
+        public static NetworkAccess NetworkAccess => NetworkAccess.Internet;
     }
 
     public struct DeviceIdiom
