@@ -59,6 +59,21 @@ namespace LorsaLin.Tests
         }
 
         [Fact]
+        public void BackFromTheDetailReturnsToTheList()
+        {
+            var page = OpenDirectArrivals();
+            var errors = HeadlessDevice.Errors.Count;
+            foreach (Action back in new Action[] { () => ((PiatDtlPage)HeadlessDevice.CurrentPage).BackCommand.Execute(null), () => Shell.Current.SendBackButtonPressed() })
+            {
+                Driver.Tap(page, Binder(page).DirArrToShow.First());
+                Driver.WaitForPage<PiatDtlPage>();
+                Driver.Ui(back);
+                Assert.Same(page, Driver.WaitForPage<DirArrPage>());
+            }
+            Assert.Equal(errors, HeadlessDevice.Errors.Count);
+        }
+
+        [Fact]
         public void ScanningALabelOfTheRowToWorkConfirmsIt()
         {
             var page = OpenDetail(103);

@@ -51,6 +51,20 @@ namespace LorsaLin.Tests
         }
 
         [Fact]
+        public void BackFromSettingsThenATileLeadsToLoginAndLoginOpensHome()
+        {
+            var login = (LoginPage)Driver.StartClean();
+            Driver.Ui(() => ((LoginPageViewBinder)login.BindingContext).SettingsCommand.Execute(null));
+            var settings = Driver.WaitForPage<SettingsPage>();
+            Driver.Ui(() => settings.BackCommand.Execute(null));
+            var home = Driver.WaitForPage<HomePage>();
+            Driver.Ui(() => ((HomePageViewBinder)home.BindingContext).ArrParCommand.Execute(null));
+            Assert.Same(login, Driver.WaitForPage<LoginPage>());
+            Driver.TypeCredentials(login, "mario", "mario1");
+            Driver.WaitForPage<HomePage>();
+        }
+
+        [Fact]
         public void LoginOpensHomeAndTheSessionOutlivesARestart()
         {
             Driver.Login("anna", "anna3");

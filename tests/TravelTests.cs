@@ -129,6 +129,21 @@ namespace LorsaLin.Tests
             Assert.StartsWith("Errore conferma! ", Driver.AnswerMessage());
         }
 
+        [Fact]
+        public void BackFromTheTripReturnsToTheList()
+        {
+            var arrivals = OpenArrivals();
+            var errors = HeadlessDevice.Errors.Count;
+            foreach (Action back in new Action[] { () => ((TravelPage)HeadlessDevice.CurrentPage).BackCommand.Execute(null), () => Shell.Current.SendBackButtonPressed() })
+            {
+                Driver.Tap(arrivals, Binder(arrivals).ArrDepToShow.First());
+                Driver.WaitForPage<TravelPage>();
+                Driver.Ui(back);
+                Assert.Same(arrivals, Driver.WaitForPage<ArrDepPage>());
+            }
+            Assert.Equal(errors, HeadlessDevice.Errors.Count);
+        }
+
         static PopUpRowOpe OpenRow(TravelPage page, long idDettViaggio)
         {
             Driver.Tap(page, Row(page, idDettViaggio));

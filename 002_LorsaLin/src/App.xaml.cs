@@ -44,12 +44,14 @@ namespace LorsaLin
         }
 
         /// <summary>
-        /// Clears the current session and opens the Login page.
+        /// Clears the current session and opens the Login page itself, not a page (Settings) still
+        /// pushed on it.
         /// </summary>
-        public static void Logout()
+        public static async void Logout()
         {
             SessionManager.Instance.CleanUserData();
-            Shell.Current.GoToAsync($"//{nameof(LoginPage)}");
+            await Shell.Current.GoToAsync($"//{nameof(LoginPage)}");
+            await Shell.Current.Navigation.PopToRootAsync();
         }
 
         public static void PlaySuccess()

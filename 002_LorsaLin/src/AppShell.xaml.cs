@@ -11,8 +11,8 @@ namespace LorsaLin
             InitializeComponent();
 
             // Registered routes allow relative navigation like "../LoginPage"; the names must
-            // match the page class names.
-            Routing.RegisterRoute(nameof(HomePage), typeof(HomePage));
+            // match the page class names. HomePage is only the route of its ShellContent: a global
+            // route of the same name makes every route below it ambiguous.
             Routing.RegisterRoute(nameof(ArrDepPage), typeof(ArrDepPage));
             Routing.RegisterRoute(nameof(DirArrPage), typeof(DirArrPage));
             Routing.RegisterRoute(nameof(LoginPage), typeof(LoginPage));
