@@ -22,7 +22,7 @@ namespace LorsaLin.Tests
         /// <summary>
         /// A new empty device and fresh server data; the app is then started.
         /// </summary>
-        public static Page StartClean(string manufacturer = "Zebra")
+        public static Page StartClean(string manufacturer = "Zebra Technologies")
         {
             EndProcess();
             TestData.UseTempFolder();
@@ -88,7 +88,7 @@ namespace LorsaLin.Tests
             return (T)HeadlessDevice.CurrentPage;
         }
 
-        public static HomePage Login(string user = "mario", string password = "mario1", string manufacturer = "Zebra")
+        public static HomePage Login(string user = "mario", string password = "mario1", string manufacturer = "Zebra Technologies")
         {
             var page = StartClean(manufacturer) as LoginPage ?? WaitForPage<LoginPage>();
             TypeCredentials(page, user, password);

@@ -116,6 +116,8 @@ namespace LorsaLin.Tests
             Driver.Click(popup, "CONFERMA");
             Driver.Wait(() => popup.Message == "Confermato!", "the confirmation");
             Driver.Wait(() => Row(page, 5101).STATE == EN_ROW_STATE.CONF, "the list to reload");
+            // Confirming prints the order's labels (Pedane 2, Colli 1) on mario's printer.
+            Assert.Equal(3, Driver.Server.Printed.Count);
             Close(popup);
 
             popup = OpenRow(page, 5101);

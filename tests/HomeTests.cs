@@ -51,7 +51,7 @@ namespace LorsaLin.Tests
         [Fact]
         public void ZebraScanOnHomeAssociatesThePrinter()
         {
-            ScanPrinterLabel("Zebra", Driver.ScanZebra, home => home);
+            ScanPrinterLabel("Zebra Technologies", Driver.ScanZebra, home => home);
         }
 
         [Fact]

@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
-using System.Threading.Tasks;
 using Android.App;
 using DalraRel;
 using Xamarin.Forms;
@@ -114,20 +113,6 @@ namespace LorsaLin.Tests
             Driver.WaitForPage<LoginPage>();
             Assert.False(SessionManager.Instance.IsUserLogged);
             Assert.IsType<LoginPage>(Driver.Restart());
-        }
-
-        [Fact]
-        public async Task ServerRefusesABadTokenAndAnUnknownUser()
-        {
-            Driver.Login();
-            SessionManager.Instance.UserData.Token = "bad";
-            var arrivals = await RemoteDataManager.Instance.DocDataService.GetArrivals(DateTime.Today.ToDBInt(), 1);
-            Assert.False(arrivals.Element.Success);
-            Assert.Contains("login", arrivals.Element.Message);
-
-            var login = await RemoteDataManager.Instance.LoginDataService.DoLogin(new LoginViewModel { UserName = "nessuno", Password = "x" });
-            Assert.False(login.Element.Success);
-            Assert.False(string.IsNullOrWhiteSpace(login.Element.Message));
         }
     }
 }

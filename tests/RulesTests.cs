@@ -69,6 +69,16 @@ namespace LorsaLin.Tests
         }
 
         [Fact]
+        public void DeviceMakerIsTheOneWhoseNameStartsTheReportedName()
+        {
+            Environment.SetEnvironmentVariable("LORSALIN_MANUFACTURER", "Zebra Technologies");
+            Assert.Equal(EN_MANUFACTORER.ZEBRA, App.MANUFACTORER);
+            Environment.SetEnvironmentVariable("LORSALIN_MANUFACTURER", "Samsung");
+            Assert.Equal(EN_MANUFACTORER.NULL, App.MANUFACTORER);
+            Environment.SetEnvironmentVariable("LORSALIN_MANUFACTURER", null);
+        }
+
+        [Fact]
         public void SessionIsSavedRestoredAndDeleted()
         {
             TestData.UseTempFolder();

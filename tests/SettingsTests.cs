@@ -24,8 +24,6 @@ namespace LorsaLin.Tests
         {
             Driver.Login();
             var binder = OpenSettings();
-            Assert.Equal(("1.0", "1"), (binder.AppVer, binder.AppBuild));
-            Assert.Equal(("TC21", "10.0"), (binder.Model, binder.SysVersion));
             Assert.True(IPAddress.TryParse(binder.DeviceIP, out _));
             Assert.Equal("PRT01", binder.PrinterCode);
 

@@ -9,8 +9,9 @@ namespace LorsaLin.Tests
         [Fact]
         public void StartShowsLoginWithoutSessionAndHomeWithOne()
         {
+            var mark = Driver.Mark();
             Assert.IsType<LoginPage>(Driver.StartClean());
-            Assert.Contains("PAGE: LorsaLin.LoginPage", HeadlessDevice.Output);
+            Assert.True(Driver.Printed("PAGE: LorsaLin.LoginPage", mark));
 
             SessionManager.Instance.SaveSession(new UserModel { IdUser = "1", Token = "t", Username = "mario" });
             Assert.IsType<HomePage>(Driver.Restart());

@@ -28,11 +28,13 @@ namespace LorsaLin.Tests
             var arrivals = OpenArrivals(user, password);
             Driver.Tap(arrivals, Binder(arrivals).ArrDepToShow.Single(t => t.IDViaggio == id));
             var page = Driver.WaitForPage<TravelPage>();
-            Driver.Wait(() => page.ViewBinder.Travel?.IDViaggio == id, "the trip");
+            Driver.Wait(() => Binder(page).Travel?.IDViaggio == id, "the trip");
             return page;
         }
 
-        static TravelRowViewModel Row(TravelPage page, long idDettViaggio) => Driver.Ui(() => page.ViewBinder.Travel.Rows.Single(r => r.IDDettViaggio == idDettViaggio));
+        static TravelPageViewBinder Binder(TravelPage page) => (TravelPageViewBinder)page.BindingContext;
+
+        static TravelRowViewModel Row(TravelPage page, long idDettViaggio) => Driver.Ui(() => Binder(page).Travel.Rows.Single(r => r.IDDettViaggio == idDettViaggio));
 
         [Fact]
         public void ArrivalsAndDeparturesOfADateFilteredByStateAndId()
@@ -72,7 +74,8 @@ namespace LorsaLin.Tests
 
             void PickDate(DateTime date) => Driver.Ui(() => page.FindByName<DatePicker>("DatePicketCtrl").Date = date);
             PickDate(DateTime.Today.AddDays(1));
-            Driver.Wait(() => Shown(page).SequenceEqual(new long[] { 200, 300 }), "tomorrow's arrivals");
+            // Trip 200 is loaded here today and unloaded at Milano tomorrow: not an arrival here.
+            Driver.Wait(() => Shown(page).SequenceEqual(new long[] { 300 }), "tomorrow's arrivals");
             PickDate(DateTime.Today.AddDays(30));
             Driver.Wait(() => binder.EmptyMessageVisible, "LISTA VUOTA");
             PickDate(DateTime.Today);
@@ -85,7 +88,7 @@ namespace LorsaLin.Tests
         public void TripPageShowsHeaderAndRows()
         {
             var page = OpenTrip(100);
-            var travel = page.ViewBinder.Travel;
+            var travel = Binder(page).Travel;
             Assert.Equal("Viaggio: 100", page.Title);
             Assert.False(string.IsNullOrEmpty(travel.Targa));
             Assert.Equal(DateTime.Today.ToDBInt(), travel.DataScarico);
@@ -160,6 +163,8 @@ namespace LorsaLin.Tests
             Assert.StartsWith("La merce non è stata confermata tutta", Driver.AnswerMessage(true));
             Driver.Wait(() => popup.Message == "Confermato!", "the confirmation");
             Driver.Wait(() => Row(page, 1002).RowState == EN_ROW_STATE.CONF, "the trip to reload");
+            // Confirming prints the row's labels (Euro 1 and Colli 4, every collo on mario's printer).
+            Assert.Equal(5, Driver.Server.Printed.Count);
             Driver.Ui(() => popup.CancelCommand.Execute(null));
             Driver.Wait(() => PopupNavigation.Instance.PopupStack.Count == 0, "the popup to close");
 
@@ -169,11 +174,10 @@ namespace LorsaLin.Tests
             Driver.Wait(() => popup.Message == "Annullato!", "the undo");
             Driver.Wait(() => Row(page, 1002).RowState == EN_ROW_STATE.TODO, "the trip to reload");
 
-            // Euro 1 and Colli 4, all colli printed one by one on mario's printer.
             Driver.Ui(() => popup.PrintCommand.Execute(null));
             Assert.Equal("Stampare le 5* etichette dei supporti? ", Driver.AnswerMessage(true));
             Driver.Wait(() => popup.Message == "Stampate 5 etichette!", "the print");
-            Assert.Equal(5, Driver.Server.Printed.Count);
+            Assert.Equal(10, Driver.Server.Printed.Count);
             Driver.Ui(() => popup.CancelCommand.Execute(null));
 
             popup = OpenRow(page, 1005);
@@ -238,7 +242,7 @@ namespace LorsaLin.Tests
             Driver.Ui(() => Shell.Current.GoToAsync("/TravelPage?IDViaggio=999&ArrDep=ARR"));
             var page = Driver.WaitForPage<TravelPage>();
             Assert.False(string.IsNullOrEmpty(Driver.AnswerMessage()));
-            Assert.Null(page.ViewBinder.Travel);
+            Assert.Null(Binder(page).Travel);
             Assert.Equal("Viaggio: ", page.Title);
             Assert.Equal(errors, HeadlessDevice.Errors.Count);
 

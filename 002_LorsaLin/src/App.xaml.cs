@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Threading.Tasks;
 using Microsoft.AppCenter.Crashes;
 using Rg.Plugins.Popup.Services;
@@ -21,10 +22,12 @@ namespace LorsaLin
         public static double BottomBarHeight = 50;
 
         /// <summary>
-        /// The device maker, matched by name without regard to case; NULL when none matches.
+        /// The device maker whose name starts the name the device reports ("Zebra Technologies"),
+        /// without regard to case; NULL when none does.
         /// </summary>
         public static EN_MANUFACTORER MANUFACTORER =>
-            Enum.TryParse(DeviceInfo.Manufacturer, true, out EN_MANUFACTORER m) && Enum.IsDefined(typeof(EN_MANUFACTORER), m) ? m : EN_MANUFACTORER.NULL;
+            Enum.GetValues(typeof(EN_MANUFACTORER)).Cast<EN_MANUFACTORER>().FirstOrDefault(m => m != EN_MANUFACTORER.NULL
+                && (DeviceInfo.Manufacturer ?? "").StartsWith(m.ToString(), StringComparison.OrdinalIgnoreCase));
 
         public App()
         {

@@ -80,7 +80,7 @@ namespace LorsaLin
         }
 
         /// <summary>
-        /// Confirms a scanned label against the active row: the first row with STATE ENABLED, found
+        /// Confirms a scanned label against the active row: the first row with STATE TODO, found
         /// by searching through every customer group.
         /// </summary>
         public async void ConfirmLabel(string label, List<ClienteProdData> PiatDtlRows)
@@ -91,7 +91,7 @@ namespace LorsaLin
                 foreach (var clp in PiatDtlRows)
                 {
                     // The break leaves only this inner loop, so the outer loop goes on to later
-                    // groups, and an ENABLED row in a later group replaces one found earlier.
+                    // groups, and a TODO row in a later group replaces one found earlier.
                     foreach (var r in clp.PiatRows)
                     {
                         if (r.STATE == EN_ROW_STATE.TODO)

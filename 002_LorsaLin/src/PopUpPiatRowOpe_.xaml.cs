@@ -125,8 +125,8 @@ namespace LorsaLin
                 BindingContext = this;
 
                 PiatRow = piatRow;
-                // The row state decides the single action button: doing shows CONFERMA, undo shows
-                // ANNULLA, and done or any other state hides it.
+                // The row state decides the single action button: TODO shows CONFERMA, CONF shows
+                // ANNULLA, and DONE or any other state hides it.
                 switch(PiatRow.STATE)
                 {          
                     case EN_ROW_STATE.TODO:
@@ -309,7 +309,7 @@ namespace LorsaLin
         }
 
         /// <summary>
-        /// Any earlier message is cleared before the action runs. States other than doing and undo
+        /// Any earlier message is cleared before the action runs. States other than TODO and CONF
         /// do nothing.
         /// </summary>
         private async void OpeButton_Clicked(object sender, EventArgs e)

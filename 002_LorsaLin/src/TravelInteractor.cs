@@ -125,7 +125,7 @@ namespace LorsaLin
 
 
         /// <summary>
-        /// Confirms a scanned label against the single PRELOCKED row of the trip; a scan matching
+        /// Confirms a scanned label against the first TODO row of the trip; a scan matching
         /// any other row is rejected.
         /// </summary>
         public async void ConfirmLabel(string label, TravelViewModel travel, EN_ARRDEP arrDep)

@@ -46,14 +46,6 @@ namespace LorsaLin
             _viewBinder.ExecuteLoadTravel(label, openDett, arrdep);
         }
 
-        public TravelPageViewBinder ViewBinder
-        {
-            get
-            {
-                return (TravelPageViewBinder)BindingContext;
-            }
-        }
-
         private bool PageInitilized;
         #region COMMANDS
         /// <summary>

@@ -100,7 +100,7 @@ namespace Android.App
         {
             bool positive = HeadlessDevice.Answer(b.title, b.message, b.positiveText, b.negativeText);
             var handler = positive ? b.positive : b.negative;
-            HeadlessDevice.Post(() => handler?.Invoke(this, new DialogClickEventArgs(positive ? -1 : -2)));
+            HeadlessDevice.Post(() => handler?.Invoke(this, new DialogClickEventArgs()));
         }
 
         public class Builder : Java.Lang.Object
@@ -118,7 +118,7 @@ namespace Android.App
         }
     }
 
-    public enum DownloadStatus { Pending = 1, Running = 2, Paused = 4, Successful = 8, Failed = 16 }
+    public enum DownloadStatus { Running = 2, Successful = 8, Failed = 16 }
 
     public class DownloadManager : Java.Lang.Object
     {

@@ -71,14 +71,13 @@ namespace Android.Content
     public class IntentFilter : Java.Lang.Object
     {
         readonly string action;
-        readonly List<string> categories = new();
 
         public IntentFilter(string action) { this.action = action; }
 
-        public void AddCategory(string category) => categories.Add(category);
+        /// <summary>A broadcast's categories must all be in the filter; the broadcasts here carry
+        /// none, so the filter's own categories never decide a match.</summary>
+        public void AddCategory(string category) { }
 
-        // An intent matches on its action; its categories (none here: nothing adds any) must all
-        // be in the filter, so every intent passes that test.
         internal bool Matches(Intent intent) => intent.Action != null && intent.Action == action;
     }
 
@@ -107,13 +106,13 @@ namespace Android.Content
         public string DataString => Data?.ToString();
         internal string MimeType { get; private set; }
         internal Type Component { get; }
-        internal ActivityFlags Flags { get; private set; }
 
         public Intent SetAction(string action) { Action = action; return this; }
 
         public Intent SetDataAndType(Android.Net.Uri data, string type) { Data = data; MimeType = type; return this; }
 
-        public Intent AddFlags(ActivityFlags flags) { Flags |= flags; return this; }
+        /// <summary>The flags tell Android how to start the activity; the device here has one way.</summary>
+        public Intent AddFlags(ActivityFlags flags) => this;
 
         public Intent PutExtra(string name, string value) { extras[name] = value; return this; }
         public Intent PutExtra(string name, int value) { extras[name] = value; return this; }
@@ -134,9 +133,5 @@ namespace Android.Content
         public ActivityNotFoundException(string message = null) : base(message) { }
     }
 
-    public class DialogClickEventArgs : EventArgs
-    {
-        public DialogClickEventArgs(int which) { Which = which; }
-        public int Which { get; }
-    }
+    public class DialogClickEventArgs : EventArgs { }
 }

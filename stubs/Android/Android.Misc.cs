@@ -75,7 +75,7 @@ namespace Android.Views
 
 namespace Android.Widget
 {
-    public enum ToastLength { Short = 0, Long = 1 }
+    public enum ToastLength { Short = 0 }
 
     /// <summary>A toast is a line on stdout: "TOAST: text".</summary>
     public class Toast : Java.Lang.Object

@@ -3,7 +3,7 @@
 // (dispatcher, timers, ticker); the shown page is worked out after every UI work item (Shell
 // content realized when current, pushed and modal pages, MainPage changes): it gets
 // IsPlatformEnabled, a layout and appearing, the page it replaces disappearing, and one line
-// "PAGE: <type>" on stdout. DisplayAlert/DisplayActionSheet are answered from HeadlessDevice.
+// "PAGE: <type>" on stdout. DisplayAlert is answered from HeadlessDevice.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -80,12 +80,6 @@ namespace Xamarin.Forms.Platform.Android
             {
                 bool yes = HeadlessDevice.Answer(a.Title, a.Message, a.Accept, a.Cancel);
                 HeadlessDevice.Post(() => a.SetResult(yes));
-            });
-            MessagingCenter.Subscribe<Page, ActionSheetArguments>(subscriber, Page.ActionSheetSignalName, (page, a) =>
-            {
-                var answer = HeadlessDevice.ActionSheetAnswer ?? a.Buttons?.FirstOrDefault() ?? a.Cancel;
-                HeadlessDevice.Print($"ACTIONSHEET: {a.Title}: [{string.Join("/", a.Buttons ?? Enumerable.Empty<string>())}] -> {answer}");
-                HeadlessDevice.Post(() => a.SetResult(answer));
             });
             HeadlessDevice.AfterEachItem += Update;
         }

@@ -36,9 +36,6 @@ namespace Android.App
         public static bool AlertAnswer { get; set; } =
             !new[] { "no", "false", "cancel", "0" }.Contains((System.Environment.GetEnvironmentVariable("LORSALIN_ALERT_ANSWER") ?? "").Trim().ToLowerInvariant());
 
-        /// <summary>Button chosen in DisplayActionSheet; null = the first button (cancel when there is none).</summary>
-        public static string ActionSheetAnswer { get; set; } = System.Environment.GetEnvironmentVariable("LORSALIN_ACTIONSHEET_ANSWER");
-
         /// <summary>The network the download manager and Java URLs use.</summary>
         public static HttpMessageHandler HttpHandler { get; set; } = new HttpClientHandler();
 

@@ -135,7 +135,7 @@ namespace Server
                 case EN_REQ_ACTION.TRAVEL:
                     return user == null ? Fail<TravelModelResponse>(BadToken) : Travel(req.ToObject<TravelModelRequest>());
                 case EN_REQ_ACTION.CONFIRM_TRAVEL_DETAIL:
-                    return user == null ? Fail<ConfirmTravelDetailModelResponse>(BadToken) : ConfirmTravelRow(req.ToObject<ConfirmTravelDetailModelRequest>());
+                    return user == null ? Fail<ConfirmTravelDetailModelResponse>(BadToken) : ConfirmTravelRow(user, req.ToObject<ConfirmTravelDetailModelRequest>());
                 case EN_REQ_ACTION.UNDO_TRAVEL_DETAIL:
                     return user == null ? Fail<UndoTravelDetailModelResponse>(BadToken) : UndoTravelRow(req.ToObject<UndoTravelDetailModelRequest>());
                 case EN_REQ_ACTION.DIRARRIVALS:
@@ -147,7 +147,7 @@ namespace Server
                 case EN_REQ_ACTION.DIRARRIVAL_DETAIL:
                     return user == null ? Fail<PiatArrivalDetailModelResponse>(BadToken) : PiatDetail(req.ToObject<PiatArrivalDetailModelRequest>());
                 case EN_REQ_ACTION.CONFIRM_PIAT_DETAIL:
-                    return user == null ? Fail<ConfirmPiatDetailModelResponse>(BadToken) : SetPiatRow(req.ToObject<ConfirmPiatDetailModelRequest>().IDDettOrd, true, new ConfirmPiatDetailModelResponse());
+                    return user == null ? Fail<ConfirmPiatDetailModelResponse>(BadToken) : ConfirmPiatRow(user, req.ToObject<ConfirmPiatDetailModelRequest>());
                 case EN_REQ_ACTION.UNDO_PIAT_DETAIL:
                     return user == null ? Fail<UndoPiatDetailModelResponse>(BadToken) : SetPiatRow(req.ToObject<UndoPiatDetailModelRequest>().IDDettOrd, false, new UndoPiatDetailModelResponse());
                 case EN_REQ_ACTION.SETPRINTER:
@@ -162,7 +162,6 @@ namespace Server
                     if (user == null) return Fail<BaseActionModelResponse>(BadToken);
                     var dev = req.ToObject<DevInfoModelRequest>().DevInfo;
                     if (dev == null) return Fail<BaseActionModelResponse>("Informazioni dispositivo mancanti");
-                    user.DevInfo = dev;
                     Console.WriteLine($"[DEVINFO] {user.Username}: {dev.DevMan} {dev.DevModel} app {dev.AppVer} ip {dev.DevIP}");
                     return Ok(new BaseActionModelResponse { Message = "Informazioni dispositivo registrate" });
                 case EN_REQ_ACTION.CONFIRM_LABEL:
@@ -195,8 +194,9 @@ namespace Server
             };
         }
 
+        /// <summary>Arrivals: the trips the platform unloads on that date; departures: those it loads.</summary>
         List<TravelHeadModel> Heads(int date, int? magId, bool arrivals) =>
-            Data.Trips.Where(t => (arrivals ? t.DataScarico : t.DataCarico) == date && (!(magId > 0) || t.Mag == magId))
+            Data.Trips.Where(t => (arrivals ? t.DataScarico : t.DataCarico) == date && (!(magId > 0) || (arrivals ? t.MagScarico : t.MagCarico) == magId))
                 .Select(Data.TravelHead).ToList();
 
         TravelModelResponse Travel(TravelModelRequest r)
@@ -238,7 +238,7 @@ namespace Server
             foreach (var l in Data.LabelsOf(type, rif)) l.State = confirmed ? EN_LABEL_STATE.CON : EN_LABEL_STATE.NULL;
         }
 
-        BaseActionModelResponse ConfirmTravelRow(ConfirmTravelDetailModelRequest r)
+        BaseActionModelResponse ConfirmTravelRow(UserData u, ConfirmTravelDetailModelRequest r)
         {
             var row = r.IDDettViaggio.HasValue ? Data.Row(r.IDDettViaggio.Value) : Data.RowOfOrder(r.IDDettOrdine).Item2;
             if (row == null) return Fail<ConfirmTravelDetailModelResponse>($"Riga viaggio {r.IDDettViaggio?.ToString() ?? "per ordine " + r.IDDettOrdine} non trovata");
@@ -247,7 +247,9 @@ namespace Server
             row.State = EN_ROW_STATE.CONF;
             MarkLabels(EN_LABEL_TYPE.BCSUP, row.Id, true);
             Data.TripOfRow(row.Id).Changed = DateTime.Now;
-            return Ok(new ConfirmTravelDetailModelResponse { Message = $"Riga {row.Id} confermata" });
+            var p = Data.Printer(u.Printer);
+            int printed = r.PrintLabels && p != null ? PrintLabels(u, p, Data.Order(row.Order), "V" + row.Id, r.LblToPrint) : 0;
+            return Ok(new ConfirmTravelDetailModelResponse { Message = $"Riga {row.Id} confermata", PrintedLabels = printed });
         }
 
         BaseActionModelResponse UndoTravelRow(UndoTravelDetailModelRequest r)
@@ -266,6 +268,15 @@ namespace Server
             var a = Data.DirectArrivals.FirstOrDefault(x => x.Day == r.RifDate && (r.IDPiat == 0 || x.Mag == r.IDPiat) && x.Cliente == r.IDCliente && x.IdProd == r.IDProd);
             if (a == null) return new PiatArrivalDetailModelResponse(false, $"Arrivo diretto cliente {r.IDCliente} prodotto {r.IDProd} del {r.RifDate} non trovato");
             return Ok(new PiatArrivalDetailModelResponse { PiatRows = Data.DirArrGroups(a) });
+        }
+
+        /// <summary>A confirmed order's labels are printed on the user's printer unless the app says otherwise.</summary>
+        BaseActionModelResponse ConfirmPiatRow(UserData u, ConfirmPiatDetailModelRequest r)
+        {
+            var resp = (ConfirmPiatDetailModelResponse)SetPiatRow(r.IDDettOrd, true, new ConfirmPiatDetailModelResponse());
+            var p = Data.Printer(u.Printer);
+            if (resp.Success && r.PrintLabels && p != null) resp.PrintedLabels = PrintLabels(u, p, Data.Order(r.IDDettOrd), "O" + r.IDDettOrd, null);
+            return resp;
         }
 
         BaseActionModelResponse SetPiatRow<T>(long orderId, bool confirm, T resp) where T : BaseActionModelResponse
@@ -364,8 +375,16 @@ namespace Server
                 if (o == null) return Fail<PrintModelResponse>($"Ordine {r.IDDettOrdine} non trovato");
                 rif = "O" + o.Id;
             }
+            int printed = PrintLabels(u, p, o, rif, r.LabelsToPrint);
+            return Ok(new PrintModelResponse { PrintedLabels = printed, Message = $"Stampate {printed} etichette su {p.Code}" });
+        }
+
+        /// <summary>Prints the given labels, else one per support of the order, all colli as one label
+        /// unless the printer prints every collo; gives how many were printed.</summary>
+        int PrintLabels(UserData u, PrinterData p, OrderData o, string rif, List<string> given)
+        {
             var labels = new List<string>();
-            if (r.LabelsToPrint != null && r.LabelsToPrint.Count > 0) labels.AddRange(r.LabelsToPrint);
+            if (given != null && given.Count > 0) labels.AddRange(given);
             else
                 foreach (var kv in o.Qta.ValuesInt)
                 {
@@ -374,7 +393,7 @@ namespace Server
                 }
             foreach (var l in labels) Printed.Add(p.Code + "|" + l);
             Console.WriteLine($"[PRINT] {p.Code} per {u.Username}: {labels.Count} etichette [{string.Join(", ", labels)}]");
-            return Ok(new PrintModelResponse { PrintedLabels = labels.Count, Message = $"Stampate {labels.Count} etichette su {p.Code}" });
+            return labels.Count;
         }
     }
 }

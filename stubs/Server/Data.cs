@@ -15,7 +15,6 @@ namespace Server
     {
         public string Id, Username, Password, Description, Category, Printer;
         public Dictionary<string, object> Parameters;
-        public DevSysInfo DevInfo;
         public string Token => Convert.ToHexString(SHA256.HashData(Encoding.UTF8.GetBytes(Id + ":" + Username + ":" + Password)))[..24].ToLowerInvariant();
     }
 
@@ -25,7 +24,8 @@ namespace Server
 
     public class TripData
     {
-        public long Id; public int Mag, PostiPallet, DataCarico, DataScarico; public int? OraChiusCarico;
+        /// <summary>MagCarico: the platform that loads the trip, MagScarico: the one that unloads it (0: a client's site).</summary>
+        public long Id; public int MagCarico, MagScarico, PostiPallet, DataCarico, DataScarico; public int? OraChiusCarico;
         public string Targa, Autista1, Autista2, NoteAut, Presa;
         public List<RowData> Rows = new List<RowData>();
         public DateTime Changed;

@@ -88,7 +88,7 @@ namespace Xamarin.Essentials
         }
     }
 
-    public enum NetworkAccess { Unknown, None, Local, ConstrainedInternet, Internet }
+    public enum NetworkAccess { None, Internet }
 
     public static class Connectivity
     {
@@ -114,7 +114,7 @@ namespace Xamarin.Essentials
 
     public static class DeviceInfo
     {
-        public static string Manufacturer => Environment.GetEnvironmentVariable("LORSALIN_MANUFACTURER") ?? "Zebra";
+        public static string Manufacturer => Environment.GetEnvironmentVariable("LORSALIN_MANUFACTURER") ?? "Zebra Technologies";
 
         public static string Model => Environment.GetEnvironmentVariable("LORSALIN_MODEL") ?? "TC21";
 
@@ -136,7 +136,7 @@ namespace Xamarin.Essentials
         public static string BuildString => "1";
     }
 
-    public enum PermissionStatus { Unknown, Denied, Disabled, Granted, Restricted }
+    public enum PermissionStatus { Unknown, Denied, Granted }
 
     /// <summary>The device keeps what the user granted, in the data folder.</summary>
     public static class Permissions

@@ -11,7 +11,7 @@ namespace LorsaLin.BarcodeReaders
     public static class BarcodeDefs
     {
         /// <summary>
-        /// Returns null for blank input, otherwise a map that always contains BCOriginal.
+        /// Returns null for blank input, otherwise a map that always contains BUFFER.
         /// Exceptions are logged and whatever was collected so far is returned.
         /// </summary>
         public static Dictionary<EN_BARCODE_FIELDS, object> Parse(string barcode)
@@ -39,8 +39,8 @@ namespace LorsaLin.BarcodeReaders
                         case RENVEVIAConst.BARCODE_DOCOUT_PREFIX:
                             {
                                 // After the prefix the body is split on '@' as
-                                // doctype@yyyymmdd@code, so "TYPE@20240115@ABC" gives Date
-                                // 20240115 and Code "ABC".
+                                // doctype@yyyymmdd@code, so "TYPE@20240115@ABC" gives DATADOC
+                                // 20240115 and NDOC "ABC".
                                 barcode = barcode.Remove(0, barcodePrefix.Length);
                                 var list = barcode.Split('@');
                                 if (list == null || list.Length == 0)
@@ -50,12 +50,12 @@ namespace LorsaLin.BarcodeReaders
                                 EN_BARCODE_DOCTYPE bType = list[0].ToEnum(EN_BARCODE_DOCTYPE.NULL);
                                 
 
-                                // Date and code are read only when all three parts are present;
-                                // with fewer parts Date is null and Code is empty.
+                                // DATADOC and NDOC are read only when all three parts are present;
+                                // with fewer parts DATADOC is null and NDOC is empty.
                                 int? date = (list.Length > 2 && list[1].IsValidDate_yyyymmdd()) ? int.Parse(list[1]) : (int?)null;
                                 string code = list.Length > 2 ? list[2].ToString().Trim() : "";
 
-                                // An unknown document type adds no fields, leaving only BCOriginal
+                                // An unknown document type adds no fields, leaving only BUFFER
                                 // in the map.
                                 if (bType != EN_BARCODE_DOCTYPE.NULL)
                                 {

@@ -45,7 +45,7 @@ namespace LorsaLin.BarcodeReaders
         public Dictionary<DalraRel.EN_BARCODE_FIELDS, object> Vals { get; private set; }
 
         /// <summary>
-        /// True whenever parsing ran on non-blank data, since BCOriginal is always added.
+        /// True whenever parsing ran on non-blank data, since BUFFER is always added.
         /// </summary>
         public bool IsParsed => Vals != null && Vals.Count > 0;
 
