@@ -135,6 +135,23 @@ namespace LorsaLin.Tests
             Ui(() => page.Descendants().OfType<Button>().Single(b => b.Text == text && b.IsVisible).SendClicked());
         }
 
+        /// <summary>
+        /// Opens a page from the list and leaves it by its "&lt;" and then by the device's back key:
+        /// each time the list is shown again, with no error on the UI thread.
+        /// </summary>
+        public static void GoBackTwiceTo<TPage>(Page list, Action open, Func<TPage, System.Windows.Input.ICommand> backCommand) where TPage : Page
+        {
+            var errors = HeadlessDevice.Errors.Count;
+            foreach (Action back in new Action[] { () => backCommand((TPage)HeadlessDevice.CurrentPage).Execute(null), () => Shell.Current.SendBackButtonPressed() })
+            {
+                open();
+                WaitForPage<TPage>();
+                Ui(back);
+                Wait(() => HeadlessDevice.CurrentPage == list, "the list to show again");
+            }
+            Assert.Equal(errors, HeadlessDevice.Errors.Count);
+        }
+
         public static void Ui(Action action) => HeadlessDevice.RunOnUiThread(action);
 
         public static T Ui<T>(Func<T> func) => HeadlessDevice.RunOnUiThread(func);

@@ -62,15 +62,7 @@ namespace LorsaLin.Tests
         public void BackFromTheDetailReturnsToTheList()
         {
             var page = OpenDirectArrivals();
-            var errors = HeadlessDevice.Errors.Count;
-            foreach (Action back in new Action[] { () => ((PiatDtlPage)HeadlessDevice.CurrentPage).BackCommand.Execute(null), () => Shell.Current.SendBackButtonPressed() })
-            {
-                Driver.Tap(page, Binder(page).DirArrToShow.First());
-                Driver.WaitForPage<PiatDtlPage>();
-                Driver.Ui(back);
-                Assert.Same(page, Driver.WaitForPage<DirArrPage>());
-            }
-            Assert.Equal(errors, HeadlessDevice.Errors.Count);
+            Driver.GoBackTwiceTo<PiatDtlPage>(page, () => Driver.Tap(page, Binder(page).DirArrToShow.First()), detail => detail.BackCommand);
         }
 
         [Fact]

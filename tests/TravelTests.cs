@@ -136,15 +136,7 @@ namespace LorsaLin.Tests
         public void BackFromTheTripReturnsToTheList()
         {
             var arrivals = OpenArrivals();
-            var errors = HeadlessDevice.Errors.Count;
-            foreach (Action back in new Action[] { () => ((TravelPage)HeadlessDevice.CurrentPage).BackCommand.Execute(null), () => Shell.Current.SendBackButtonPressed() })
-            {
-                Driver.Tap(arrivals, Binder(arrivals).ArrDepToShow.First());
-                Driver.WaitForPage<TravelPage>();
-                Driver.Ui(back);
-                Assert.Same(arrivals, Driver.WaitForPage<ArrDepPage>());
-            }
-            Assert.Equal(errors, HeadlessDevice.Errors.Count);
+            Driver.GoBackTwiceTo<TravelPage>(arrivals, () => Driver.Tap(arrivals, Binder(arrivals).ArrDepToShow.First()), trip => trip.BackCommand);
         }
 
         static PopUpRowOpe OpenRow(TravelPage page, long idDettViaggio)

@@ -247,8 +247,7 @@ namespace Server
             row.State = EN_ROW_STATE.CONF;
             MarkLabels(EN_LABEL_TYPE.BCSUP, row.Id, true);
             Data.TripOfRow(row.Id).Changed = DateTime.Now;
-            var p = Data.Printer(u.Printer);
-            int printed = r.PrintLabels && p != null ? PrintLabels(u, p, Data.Order(row.Order), "V" + row.Id, r.LblToPrint) : 0;
+            int printed = PrintConfirmed(u, r.PrintLabels, Data.Order(row.Order), "V" + row.Id, r.LblToPrint);
             return Ok(new ConfirmTravelDetailModelResponse { Message = $"Riga {row.Id} confermata", PrintedLabels = printed });
         }
 
@@ -270,13 +269,19 @@ namespace Server
             return Ok(new PiatArrivalDetailModelResponse { PiatRows = Data.DirArrGroups(a) });
         }
 
-        /// <summary>A confirmed order's labels are printed on the user's printer unless the app says otherwise.</summary>
         BaseActionModelResponse ConfirmPiatRow(UserData u, ConfirmPiatDetailModelRequest r)
         {
             var resp = (ConfirmPiatDetailModelResponse)SetPiatRow(r.IDDettOrd, true, new ConfirmPiatDetailModelResponse());
-            var p = Data.Printer(u.Printer);
-            if (resp.Success && r.PrintLabels && p != null) resp.PrintedLabels = PrintLabels(u, p, Data.Order(r.IDDettOrd), "O" + r.IDDettOrd, null);
+            if (resp.Success) resp.PrintedLabels = PrintConfirmed(u, r.PrintLabels, Data.Order(r.IDDettOrd), "O" + r.IDDettOrd, null);
             return resp;
+        }
+
+        /// <summary>A confirmed row's labels, printed on the user's printer unless the app says otherwise
+        /// or the user has none; gives how many were printed.</summary>
+        int PrintConfirmed(UserData u, bool printLabels, OrderData o, string rif, List<string> given)
+        {
+            var p = Data.Printer(u.Printer);
+            return printLabels && p != null ? PrintLabels(u, p, o, rif, given) : 0;
         }
 
         BaseActionModelResponse SetPiatRow<T>(long orderId, bool confirm, T resp) where T : BaseActionModelResponse
