@@ -359,7 +359,8 @@ namespace LorsaLin
         /// </summary>
         public void ExecuteLoadArrPar()
         {
-            MovsAreRefreshing = false;
+            // Refresh clears it when the load ends.
+            MovsAreRefreshing = true;
             this.ExecuteLoadArrPar(this.CurArrDepMode);
         }
 
@@ -407,8 +408,9 @@ namespace LorsaLin
                     if (ChkDocToDo)
                         states.Add(EN_DOC_STATE.TODO);
 
-                    // With every state unchecked the list is empty, since no state matches.
-                    var query = from t in ArrDep where states.Contains(t.StateInfo.DocState) select t;
+                    // With every state unchecked the list is empty, since no state matches; a
+                    // failed load (ArrDep null) gives an empty list too.
+                    var query = from t in ArrDep ?? new ObservableCollection<DalraRel.TravelHeadModel>() where states.Contains(t.StateInfo.DocState) select t;
 
                     if (id > 0)
                         query = query.Where(t => t.IDViaggio == id);

@@ -48,6 +48,7 @@ namespace LorsaLin
             {
                 App.TrackError(ex, nameof(ActionGetArrivals));
                 busyCounter--;
+                _view.CurrentPage.IsBusy = busyCounter > 0;
             }
         }
 

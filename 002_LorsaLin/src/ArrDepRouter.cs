@@ -57,13 +57,14 @@ namespace LorsaLin
         {
             try
             {
-                // WaitAsync(0) does not wait; its result is ignored, so the gate does not stop
-                // entry when already taken.
-                await s.WaitAsync(0);
+                // WaitAsync(0) does not wait: a request that finds the gate taken returns false.
+                if (!await s.WaitAsync(0))
+                    return false;
                 // Returns false without opening a second popup while a row-operations popup is
                 // active.
                 if (PopUpRowOpe.Initialized)
                 {
+                    s.Release();
                     return false;
                 }
 
@@ -81,8 +82,10 @@ namespace LorsaLin
             }
             catch (Exception ex)
             {
-                // The gate is released again on failure; the result is always false.
-                s?.Release();
+                // The gate is released on failure unless it already was before the push; the
+                // result is always false.
+                if (s.CurrentCount == 0)
+                    s.Release();
                 App.TrackError(ex, nameof(GoToScanOpePage));
                 return false;
             }

@@ -52,6 +52,7 @@ namespace LorsaLin
         /// </summary>
         public static void NewInstance()
         {
+            _Instance?.Dispose();
             _Instance = new BarcodeManager();
         }
 
@@ -294,13 +295,13 @@ namespace LorsaLin
                             
                         }
                         x = barcodePart.Substring(i); //Il "vecchio" barcode GS1
-                        prefix = x.Substring(0, 2);
-                        string prefix3 = x.Substring(0, 3);
-                        prefix4 = x.Substring(0, 4);
+                        prefix = x.Substring(0, Math.Min(2, x.Length));
+                        string prefix3 = x.Substring(0, Math.Min(3, x.Length));
+                        prefix4 = x.Substring(0, Math.Min(4, x.Length));
 
-                        // An 18-char remainder is taken as a bare SSCC with no AI, and a 20-char
+                        // An 18-char barcode is taken as a bare SSCC with no AI, and a 20-char
                         // remainder starting with "00" as AI 00 plus SSCC.
-                        if (x.Length == 18)
+                        if (x.Length == 18 && x == barcode)
                         {
                             Results.Add(en_barcode_fields.SSCC, x);
                             i += 18;
@@ -348,14 +349,14 @@ namespace LorsaLin
                                     }
                                     continue;
                                 case "17":
-                                    Results.Add(en_barcode_fields.DATASCAD6, x.Substring(2, 6));
+                                    Results[en_barcode_fields.DATASCAD6] = x.Substring(2, 6);
                                     i += 8;
                                     continue;
-                                // AIs 15 and 17 both map to DATASCAD6, so one barcode containing
-                                // both throws on the duplicate key and the whole parse returns
-                                // null.
+                                // AIs 15 and 17 both map to DATASCAD6: in one barcode with both,
+                                // the expiry date (17) is kept.
                                 case "15":
-                                    Results.Add(en_barcode_fields.DATASCAD6, x.Substring(2, 6));
+                                    if (!Results.ContainsKey(en_barcode_fields.DATASCAD6))
+                                        Results.Add(en_barcode_fields.DATASCAD6, x.Substring(2, 6));
                                     i += 8;
                                     continue;
                                 case "37":

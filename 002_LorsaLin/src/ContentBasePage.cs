@@ -36,11 +36,9 @@ namespace LorsaLin
                 // Passing lockNavigation false keeps CanNavigate true while busy.
                 UpdateIsBusy(true, lockNavigation);
                 ret = await task;
-                // UpdateIsBusy(false) leaves the default lockNavigation, so CanNavigate stays
-                // false even after success.
-                UpdateIsBusy(false);
+                UpdateIsBusy(false, false);
             }
-            catch (TaskCanceledException) { }
+            catch (TaskCanceledException) { UpdateIsBusy(false, false); }
             catch (AggregateException aggregateEx)
             {
                 // The innermost exception is tracked, not the AggregateException wrapper.
@@ -55,17 +53,17 @@ namespace LorsaLin
             }
             if (exception != null)
             {
+                UpdateIsBusy(false, false);
                 if (handleException)
                 {
                     App.TrackError(exception);
                 }
                 else
                 {
-                    // When the caller handles exceptions itself, the error is rethrown before
-                    // IsBusy is reset, so the page remains busy.
-                    throw exception;
+                    // When the caller handles exceptions itself, the error is rethrown with its
+                    // stack trace, after IsBusy is reset.
+                    System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(exception).Throw();
                 }
-                UpdateIsBusy(false);
             }
             return ret;
         }

@@ -67,7 +67,7 @@ namespace LorsaLin
     /// </summary>
     public class OutTimeConverter : OneWayConverter
     {
-        public override object Convert(object value, Type targetType, object parameter, CultureInfo culture) => value?.ToString().ToTimeString();
+        public override object Convert(object value, Type targetType, object parameter, CultureInfo culture) => value is int time ? time.ToTimeString() : value?.ToString().ToTimeString();
     }
 
     /// <summary>

@@ -91,7 +91,7 @@ public static class DateTimeExtensions {
         }
     }
     public static string ToTimeString(this int time) {
-        return ToTimeString(time.ToString());
+        return ToTimeString(time.ToString("D6"));
     }
 
     public static string ToIntString(this DateTime date) {

@@ -53,18 +53,18 @@ namespace LorsaLin
         {
             base.OnAppearing();
 
-            // The reader reset and the SETPRINTER subscription run only on the first appearance.
+            // The reader reset runs only on the first appearance.
             if (!PageInitilized)
             {
                 // Reset is awaited only when the reader is not already open.
                 if (!BarcodeManager.Instance.IsReaderOpened)
                     await BarcodeManager.Instance.Reset();
-
-                MessagingCenter.Subscribe<PrintersModelResponse>(this, EN_BC_EVENTS.SETPRINTER.ToString(), (sender) =>
-                {
-                    OnPropertyChanged(nameof(PrinterSet));
-                });
             }
+            // Subscribed on every appearance, as OnDisappearing unsubscribes.
+            MessagingCenter.Subscribe<PrintersModelResponse>(this, EN_BC_EVENTS.SETPRINTER.ToString(), (sender) =>
+            {
+                OnPropertyChanged(nameof(PrinterSet));
+            });
 
             // Raised on every appearance, not just the first, so the printer indicator reflects a
             // choice made on another page while this one was hidden.
@@ -83,9 +83,6 @@ namespace LorsaLin
         protected override void OnDisappearing()
         {
             base.OnDisappearing();
-            // The subscription is made only while PageInitilized is false, so after the first
-            // disappearance this page no longer hears SETPRINTER; the refresh in OnAppearing
-            // covers that gap.
             MessagingCenter.Unsubscribe<PrintersModelResponse>(this, EN_BC_EVENTS.SETPRINTER.ToString());
         }
 

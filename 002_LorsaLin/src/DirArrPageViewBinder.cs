@@ -211,9 +211,8 @@ namespace LorsaLin
 
         public void ExecuteLoadArrPar()
         {
-            // The refresh indicator is cleared at the start rather than set; Refresh clears it
-            // again on completion.
-            MovsAreRefreshing = false;
+            // The refresh indicator stays on while the load runs; Refresh clears it on completion.
+            MovsAreRefreshing = true;
             // The date is passed in the database integer form produced by ToDBInt.
             _presenter.ActionGetArrivals(DateRif.ToDBInt());
         }

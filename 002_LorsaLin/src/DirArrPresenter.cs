@@ -49,6 +49,7 @@ namespace LorsaLin
             {
                 App.TrackError(ex);
                 busyCounter--;
+                _view.CurrentPage.IsBusy = busyCounter > 0;
             }
         }
         /// <summary>

@@ -13,8 +13,8 @@ namespace LorsaLin
     {
         public static Outcome<T, DataException> ReturnDataException<T>(this Exception e)
         {
-            // Matching uses exact runtime types, so subclasses of these exceptions are not matched
-            // here and fall through to the generic result at the end.
+            // Matching uses exact runtime types (JSON errors excepted), so subclasses of these
+            // exceptions are not matched here and fall through to the generic result at the end.
             if (e.GetType() == typeof(HttpRequestException))
             {
                 InternetConnectionException internetError = new InternetConnectionException(
@@ -35,7 +35,7 @@ namespace LorsaLin
                     new DataException(DataException.Types.invalidData, "Errore dati errati"));
             }
 
-            if (e.GetType() == typeof(JsonException))
+            if (e is JsonException)
             {
                 return new Outcome<T, DataException>(
                     new DataException(DataException.Types.invalidData, "Errore dati"));
@@ -74,9 +74,8 @@ namespace LorsaLin
 
             if (type.FullName == "Java.Net.ProtocolException")
             {
-                // The result is in the error state but carries a null Error, so callers must
-                // null-check Error even when Event is error.
-                return new Outcome<T, DataException>((DataException)null);
+                return new Outcome<T, DataException>(
+                    new DataException(DataException.Types.generic, "Errore di connessione"));
                 
             }
                 

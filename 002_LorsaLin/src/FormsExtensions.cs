@@ -42,18 +42,17 @@ namespace LorsaLin
         }
         
         /// <summary>
-        /// Same duplicate check as PushSingleAsync, but it reads NavigationStack and not
-        /// ModalStack, so an already open modal is not detected.
+        /// Same duplicate check as PushSingleAsync, on the ModalStack.
         /// </summary>
         public static async Task PushModalSingleAsync(this INavigation nav, Page page)
         {
-            if (nav.NavigationStack.Count > 0)
+            if (nav.ModalStack.Count > 0)
             {
-                Type currentPageType = nav.NavigationStack[nav.NavigationStack.Count - 1].GetType();
+                Type currentPageType = nav.ModalStack[nav.ModalStack.Count - 1].GetType();
                 Type pageToOpenType = page.GetType();
                 if (currentPageType == typeof(NavigationPage))
                 {
-                    currentPageType = ((NavigationPage) nav.NavigationStack[nav.NavigationStack.Count - 1])
+                    currentPageType = ((NavigationPage) nav.ModalStack[nav.ModalStack.Count - 1])
                         .RootPage
                         ?.GetType();
                 }

@@ -30,9 +30,7 @@ namespace LorsaLin
         {
             if (await _view.CurrentPage.DisplayAlert("Logout", "Sei sicuro di voler effettuare il logout?", "Sì", "Annulla"))
             {
-                // App.Logout is called here and again by the router's GoToLoginPage, so a
-                // confirmed logout runs it twice.
-                App.Logout();
+                // The router's GoToLoginPage runs App.Logout.
                 _router.GoToLoginPage();
             }
         }

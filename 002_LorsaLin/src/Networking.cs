@@ -34,8 +34,8 @@ namespace LorsaLin
             }
             finally
             {
-                // The client is closed only if it connected; otherwise it is left for collection.
-                if (tcpClient != null && tcpClient.Connected)
+                // The client is closed whether or not it connected.
+                if (tcpClient != null)
                 {
                     tcpClient.Close();
                 }

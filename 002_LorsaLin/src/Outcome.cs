@@ -115,8 +115,7 @@ namespace LorsaLin
                 }
                 else
                 {
-                    // On error Event is never set, so it keeps the enum's default value and not
-                    // necessarily the error member; check Error too.
+                    this._event = OutcomeDataEvents.error;
                     this._error = outcome.Error;
                 }
                 this._element = outcome.Element;
@@ -135,8 +134,7 @@ namespace LorsaLin
             }
         }
         /// <summary>
-        /// Wraps an existing Outcome and tags success with online or backup. The error branch
-        /// leaves Event unset, as above.
+        /// Wraps an existing Outcome and tags success with online or backup, as above.
         /// </summary>
         public OutcomeData(Outcome<T, E> outcome, bool online)
         {
@@ -153,6 +151,7 @@ namespace LorsaLin
             }
             else
             {
+                this._event = OutcomeDataEvents.error;
                 this._error = outcome.Error;
             }
             this._element = outcome.Element;

@@ -64,7 +64,7 @@ namespace LorsaLin
                         }
 
                         _presenter?.ActionLoadPiatDetailEndedWithError(respOutcome.Error);
-                        break;
+                        return;
                 }
 
 
@@ -90,8 +90,6 @@ namespace LorsaLin
                 CliPiatRowModel row = null;
                 foreach (var clp in PiatDtlRows)
                 {
-                    // The break leaves only this inner loop, so the outer loop goes on to later
-                    // groups, and a TODO row in a later group replaces one found earlier.
                     foreach (var r in clp.PiatRows)
                     {
                         if (r.STATE == EN_ROW_STATE.TODO)
@@ -100,17 +98,19 @@ namespace LorsaLin
                             break;
                         }
                     }
+                    if (row != null)
+                        break;
                 }
                 if(row== null)
                 {
                     _presenter?.ActionConfirmLabelEndedWithError(new DataException(DataException.Types.generic, "Nessuna conferma da fare. Barcode non valido!"));
                     return;
                 }
-                // The membership check runs on the raw scanned text, before CR and LF are removed,
-                // so a scan that still ends in a line break fails this check.
+                // CR and LF are removed before the membership check, so a scan that ends in a
+                // line break still matches.
+                label = label.Replace("\r", "").Replace("\n", "");
                 if (row.Labels.Select(l => l.IDLabel).Contains(label))
                 {
-                    label = label.Replace("\r", "").Replace("\n", "");
 
                     var respOutcome = await RemoteDataManager.Instance.DocDataService.ConfirmLabel(label, EN_LABEL_TYPE.BCSUPCL, EN_ARRDEP.ARR, SessionManager.IdMag);
                     switch (respOutcome.Event)
@@ -142,9 +142,7 @@ namespace LorsaLin
                             if (respOutcome.Error.Type != DataException.Types.canceled)
                             {
                                 App.TrackError(respOutcome.Error);
-                                // For a non-cancel error, the message is built from Element, not
-                                // from Error, so the text from the error itself is not shown.
-                                _presenter?.ActionConfirmLabelEndedWithError(new DataException(DataException.Types.generic, "Errore conferma! " + respOutcome.Element?.Message));
+                                _presenter?.ActionConfirmLabelEndedWithError(new DataException(DataException.Types.generic, "Errore conferma! " + respOutcome.Error.Message));
                             }
                             else
                             {

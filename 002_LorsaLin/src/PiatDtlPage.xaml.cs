@@ -141,12 +141,12 @@ namespace LorsaLin
                     // interrupted.
                     await BarcodeManager.Instance.Reset();
                 }
-
-                MessagingCenter.Subscribe<PrintersModelResponse>(this, BarcodeReaders.EN_BC_EVENTS.SETPRINTER.ToString(), (sender) =>
-                {
-                    OnPropertyChanged(nameof(PrinterSet));
-                });
             }
+            // Subscribed on every appearing, as OnDisappearing unsubscribes.
+            MessagingCenter.Subscribe<PrintersModelResponse>(this, BarcodeReaders.EN_BC_EVENTS.SETPRINTER.ToString(), (sender) =>
+            {
+                OnPropertyChanged(nameof(PrinterSet));
+            });
             // Refreshes the printer indicator every time the page appears, because the selected
             // printer may have changed on another page.
             OnPropertyChanged(nameof(PrinterSet));

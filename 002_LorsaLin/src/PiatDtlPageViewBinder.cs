@@ -150,9 +150,8 @@ namespace LorsaLin
 
         public void ExecuteLoadPiatDtl()
         {
-            // The spinner is cleared before the load starts, and Refresh clears it again when
-            // results arrive.
-            MovsAreRefreshing = false;
+            // The spinner stays on while the load runs; Refresh clears it when results arrive.
+            MovsAreRefreshing = true;
             _presenter.ActionLoadPiatDetail(DateRif, IDCliente, IDProd,IDPiat);
         }
 

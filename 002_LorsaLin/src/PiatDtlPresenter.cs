@@ -114,14 +114,13 @@ namespace LorsaLin
 
         public void ActionConfirmLabel(string label)
         {
-            ((Page)_view.CurrentPage).IsBusy = true;
-
-            // A null label leaves the page marked as busy, because this return happens before any
-            // callback that would clear IsBusy.
+            // A null label returns before the page is marked busy, since no callback would clear
+            // it.
             if (label == null)
             {
                 return;
             }
+            ((Page)_view.CurrentPage).IsBusy = true;
 
             Interactor.ConfirmLabel(label, PiatDtlRows);
         }
@@ -144,11 +143,11 @@ namespace LorsaLin
         public async void ActionConfirmLabelEndedWithError(DataException exception)
         {
             ((Page)_view.CurrentPage).IsBusy = false;
-            // A null exception also passes this check, because null does not equal canceled;
-            // Message is then read from null.
+            // A null exception also passes this check, because null does not equal canceled, and
+            // shows a generic message.
             if (exception?.Type != DataException.Types.canceled)
             {
-                await App.PopUpErrMsg(exception.Message);
+                await App.PopUpErrMsg(exception?.Message ?? "Errore conferma!");
             }
 
             _view.Refresh();

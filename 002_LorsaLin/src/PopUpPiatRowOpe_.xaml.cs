@@ -119,8 +119,8 @@ namespace LorsaLin
             try
             {
                 InitializeComponent();
-                // Tapping outside the frame closes the popup, skipping Exit and leaving the
-                // completion source set.
+                // Tapping outside the frame closes the popup, skipping Exit; OnDisappearing ends
+                // the pending result.
                 CloseWhenBackgroundIsClicked = true;
                 BindingContext = this;
 
@@ -382,10 +382,16 @@ namespace LorsaLin
         async Task Exit()
         {
             await Navigation.PopPopupAsync(true);
-            // After the popup is popped the source is dropped. The task already handed out stays
-            // uncompleted if no confirm or undo succeeded.
+            // After the popup is popped the source is dropped; OnDisappearing has ended its task.
             if (_taskCompletionSource != null)
                 _taskCompletionSource = null;
+        }
+
+        protected override void OnDisappearing()
+        {
+            // Closed without a confirm or undo: the caller learns that nothing changed.
+            _taskCompletionSource?.TrySetResult(false);
+            base.OnDisappearing();
         }
 
 

@@ -30,7 +30,8 @@ namespace LorsaLin
             {
                 // Each read of Result replaces the completion source, so a caller must read it
                 // once, before Confirm or Undo can succeed, and await that same task. Reading it
-                // again drops the earlier task, which is then never completed.
+                // again drops the earlier task, which is then never completed; the one read last
+                // ends with false when the popup closes without a confirm or undo.
                 _taskCompletionSource = new TaskCompletionSource<bool>();
                 return _taskCompletionSource.Task;
             }
@@ -465,6 +466,8 @@ namespace LorsaLin
         protected override void OnDisappearing()
         {
             Initialized = false;
+            // Closed by cancel, the background or the back key: nothing changed.
+            _taskCompletionSource?.TrySetResult(false);
             base.OnDisappearing();
         }
 
@@ -496,8 +499,7 @@ namespace LorsaLin
         {
             await Navigation.PopPopupAsync();
 
-            // The pending task is released without being completed, so whoever awaits Result after
-            // a plain exit keeps waiting.
+            // OnDisappearing has already ended the pending task.
             if (_taskCompletionSource != null)
                 _taskCompletionSource = null;
         }

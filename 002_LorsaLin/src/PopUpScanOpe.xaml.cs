@@ -21,9 +21,9 @@ namespace LorsaLin
         /// </summary>
         public static bool Initialized = false;
         /// <summary>
-        /// Created only by the Result getter. Confirm and Undo call SetResult on it without a null
-        /// check, so a caller must read Result before those run, and reading Result again replaces
-        /// the source the earlier awaiter holds.
+        /// Created only by the Result getter; the first Confirm or Undo that succeeds ends it with
+        /// true, closing the pop-up ends it with false. Reading Result again replaces the source
+        /// the earlier awaiter holds.
         /// </summary>
         private TaskCompletionSource<bool> _taskCompletionSource;        
 
@@ -189,9 +189,9 @@ namespace LorsaLin
                                 ShowOk("CONFERMATO!");
                                 
 
-                                // Ends the awaited Result with true. A second success on the same
-                                // source would throw, but the hidden button makes that unlikely.
-                                _taskCompletionSource.SetResult(true);
+                                // Ends the awaited Result with true, if it was read and not ended
+                                // yet.
+                                _taskCompletionSource?.TrySetResult(true);
                             }
                             else
                             {
@@ -259,7 +259,7 @@ namespace LorsaLin
                                 
                                 // Ends Result with true as Confirm does, so the caller cannot tell
                                 // a confirm from an undo by the result.
-                                _taskCompletionSource.SetResult(true);
+                                _taskCompletionSource?.TrySetResult(true);
                                 
                             }
                             else
@@ -615,8 +615,7 @@ namespace LorsaLin
         }
 
         /// <summary>
-        /// Closes the pop-up and drops the completion source without setting it, so a caller
-        /// awaiting Result is never completed on this path.
+        /// Closes the pop-up and drops the completion source, which OnDisappearing has ended.
         /// </summary>
         private async Task Exit()
         {
@@ -682,10 +681,11 @@ namespace LorsaLin
         protected override void OnDisappearing()
         {
             // Undoes the constructor's setup: resets Initialized, switches scanner messaging back
-            // on and removes the handler.
+            // on and removes the handler; a Result still pending ends with false.
             Initialized = false;
             BarcodeManager.Instance.MessagingEnabled = true;
             BarcodeManager.Instance.EvDataReceived -= Instance_EvDataReceived;
+            _taskCompletionSource?.TrySetResult(false);
             base.OnDisappearing();
         }
 

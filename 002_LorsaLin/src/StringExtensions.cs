@@ -108,9 +108,9 @@ public static class StringExtensions {
     public static bool IsPhoneNumber(string input) {
         if (String.IsNullOrWhiteSpace(input)) return false;
         input=input.Replace(" ", "").Replace("-","");
-        // The pattern is not anchored, so any run of ten digits inside longer text matches once
-        // spaces and hyphens are removed.
-        string pattern = @"\+?[0-9]{10}";
+        // The pattern is anchored: the whole text, once spaces and hyphens are removed, must be
+        // the ten digits.
+        string pattern = @"^\+?[0-9]{10}$";
         var a = Regex.IsMatch(input, pattern, RegexOptions.IgnoreCase, TimeSpan.FromMilliseconds(250));
         return a;
     }
@@ -217,9 +217,8 @@ public static class StringExtensions {
     /// <returns></returns>
     public static long ToLong(this string value, bool checkNumeric = true) {
         if (String.IsNullOrWhiteSpace(value)) return 0;
-        // Text is checked against int range, so a value that fits only in a long returns 0.
-        if (value.IsNumeric()) {
-            return long.Parse(value);
+        if (long.TryParse(value, out long result)) {
+            return result;
         }
         else {
             return 0;

@@ -144,11 +144,11 @@ namespace LorsaLin
                 }
 
 
-                // The label is matched as scanned, before CR/LF are stripped, so a scan with a
-                // trailing newline does not match here.
+                // CR/LF are stripped before the label is matched, so a scan with a trailing
+                // newline still matches.
+                label = label.Replace("\r", "").Replace("\n", "");
                 if (next.Labels.Select(l => l.IDLabel).Contains(label))
                 {
-                    label = label.Replace("\r", "").Replace("\n", "");
 
                     var result = await RemoteDataManager.Instance.DocDataService.ConfirmLabel(label, EN_LABEL_TYPE.BCSUP, arrDep,
                                                                                     SessionManager.IdMag);
@@ -189,7 +189,7 @@ namespace LorsaLin
                                 if(result.Error.Type != DataException.Types.canceled)
                                 {
                                     App.TrackError(result.Error);
-                                    _presenter.ActionConfirmLabelEndedWithError(new DataException(DataException.Types.generic, "Errore conferma! " + result.Element?.Message));
+                                    _presenter.ActionConfirmLabelEndedWithError(new DataException(DataException.Types.generic, "Errore conferma! " + result.Error.Message));
                                 }
                                 
                                 else

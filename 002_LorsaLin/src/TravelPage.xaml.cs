@@ -157,7 +157,7 @@ namespace LorsaLin
                     if (!String.IsNullOrWhiteSpace(IDViaggio))
                         _viewBinder.ExecuteLoadTravel(IDViaggio.ToLong(), ArrDep);
                     else if (!String.IsNullOrWhiteSpace(IDDettViaggio))
-                        _viewBinder.ExecuteLoadTravel(IDDettViaggio.ToLong(), ArrDep);
+                        _viewBinder.ExecuteLoadTravel(IDDettViaggio.ToLong(), false, ArrDep);
                     else if (!String.IsNullOrWhiteSpace(Label))
                         _viewBinder.ExecuteLoadTravel(Label, true, ArrDep);
                 }

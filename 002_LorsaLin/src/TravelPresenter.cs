@@ -111,11 +111,11 @@ namespace LorsaLin
 
         public void ActionConfirmLabel(string label, EN_ARRDEP arrDep)
         {
-            // IsBusy is set before the null check, so a null label leaves the page busy.
-            _view.CurrentPage.IsBusy = true;
-
+            // A null label returns before the page is marked busy, since no callback would clear
+            // it.
             if (label == null)
                 return;
+            _view.CurrentPage.IsBusy = true;
 
             Interactor.ConfirmLabel(label, Travel, arrDep);
         }
@@ -156,9 +156,9 @@ namespace LorsaLin
         public async void ActionConfirmLabelEndedWithError(DataException exception)
         {
             _view.CurrentPage.IsBusy = false;
-            // Throws for a null exception, because Type is read before the ?. on Message.
-            if (exception.Type != DataException.Types.canceled)
-                await App.PopUpErrMsg(exception?.Message);
+            // A null exception shows a generic message.
+            if (exception?.Type != DataException.Types.canceled)
+                await App.PopUpErrMsg(exception?.Message ?? "Errore conferma!");
             _view.Refresh();
         }
 

@@ -10,8 +10,7 @@ namespace LorsaLin
 
         private ITravelView _view;
         /// <summary>
-        /// Static and replaced by every new router, so all routers share the most recently created
-        /// semaphore.
+        /// Static and made by the first router, so all routers share one semaphore.
         /// </summary>
         private static SemaphoreSlim s;
 
@@ -20,7 +19,7 @@ namespace LorsaLin
         public TravelRouter(ITravelView view)
         {
             _view = view;
-            s = new SemaphoreSlim(1, 1);
+            s = s ?? new SemaphoreSlim(1, 1);
         }
 
         public void GoToHomePage()
@@ -48,12 +47,14 @@ namespace LorsaLin
         {
             try
             {
-                // A zero timeout returns at once, so the code goes ahead whether or not the
-                // semaphore was taken.
-                await s.WaitAsync(0);
+                // A zero timeout returns at once: a request that finds the semaphore taken returns
+                // false.
+                if (!await s.WaitAsync(0))
+                    return false;
                 // Only one row popup at a time; a second request returns false.
                 if(PopUpRowOpe.Initialized)
                 {
+                    s.Release();
                     return false;
                 }
                 var rowOpePage = new PopUpRowOpe(travelRow);
@@ -67,7 +68,9 @@ namespace LorsaLin
             }
             catch(Exception e)
             {
-                s?.Release();
+                // Released here only if the failure came before the release above.
+                if (s.CurrentCount == 0)
+                    s.Release();
                 App.TrackError(e);
                 return false;
             }

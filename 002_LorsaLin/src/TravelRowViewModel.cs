@@ -56,11 +56,8 @@ namespace LorsaLin
 
         }
 
-        /// <summary>
-        /// Throws when Ordine is null, unlike Dest and the other properties below.
-        /// </summary>
-        public string DataCaricoOut => Ordine.DataPart?.ToDateString();
-        public string DataScaricoOut => Ordine.DataScarico?.ToDateString();
+        public string DataCaricoOut => Ordine?.DataPart?.ToDateString();
+        public string DataScaricoOut => Ordine?.DataScarico?.ToDateString();
         public string Dest => IsTratta ? OrdineTratta?.Dest : Ordine?.Dest;
         public string DestFinale => IsTratta ? OrdineTratta?.DestFinale : Ordine?.DestFinale;
         public string CaricoIniziale => IsTratta ? OrdineTratta?.CaricoIniziale : Ordine?.CaricoIniziale;
@@ -71,8 +68,8 @@ namespace LorsaLin
         public bool IsLocked => RowState == EN_ROW_STATE.LOCKED || RowState == EN_ROW_STATE.LOCKED_BY_ME;
 
         /// <summary>
-        /// Any missing lookup list or DettOrdine throws here; the error is tracked and the row is
-        /// left partly filled.
+        /// Any missing lookup list throws here; the error is tracked and the row is left partly
+        /// filled.
         /// </summary>
         public TravelRowViewModel(TravelRowModel travelRow, TravelModel travel)
         {
@@ -104,9 +101,8 @@ namespace LorsaLin
 
                 Ordine = travelRow.DettOrdine;
                 OrdineTratta = travelRow.DettOrdineTratta;
-                // Read without a null check, so a row without DettOrdine stops initialization
-                // here.
-                TrasfAccess = travelRow.DettOrdine.TrasfAccess;
+                // A row without DettOrdine has no access to transfer.
+                TrasfAccess = travelRow.DettOrdine?.TrasfAccess ?? false;
 
                 RowState = travelRow.RowState;
                 QtaSup = travelRow.QtaSup;

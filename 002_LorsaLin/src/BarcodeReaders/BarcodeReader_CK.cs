@@ -133,7 +133,7 @@ namespace LorsaLin.BarcodeReaders
         }
 
         /// <summary>
-        /// Settings are applied only while the reader is open; any failure is swallowed silently.
+        /// Settings are applied only while the reader is open; a failure is tracked.
         /// </summary>
         private async void EnableSymbolgy()
         {
@@ -159,7 +159,7 @@ namespace LorsaLin.BarcodeReaders
             }
             catch (Exception ex)
             {
-                
+                App.TrackError(ex);
             }
         }
 
