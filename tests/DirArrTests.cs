@@ -41,8 +41,8 @@ namespace LorsaLin.Tests
             var binder = Binder(page);
             var kiwi = binder.DirArrToShow.Single(a => a.IDCliente == 103);
             Assert.Equal(21, kiwi.IDProd);
-            Assert.Equal((3, 2), (kiwi.DataInt1, kiwi.DataInt2));
-            Assert.Equal(1, kiwi.DataDiff);
+            Assert.Equal((3, 1), (kiwi.DataInt1, kiwi.DataInt2));
+            Assert.Equal(2, kiwi.DataDiff);
 
             void PickDate(DateTime date) => Driver.Ui(() => page.FindByName<DatePicker>("DatePicketCtrl").Date = date);
             PickDate(DateTime.Today.AddDays(5));
@@ -68,6 +68,7 @@ namespace LorsaLin.Tests
         [Fact]
         public void ScanningALabelOfTheRowToWorkConfirmsIt()
         {
+            // Both groups have a row to work: the first group's is the one scans confirm.
             var page = OpenDetail(103);
             Assert.True(((PiatDtlPageViewBinder)page.BindingContext).PiatDtlToShow.Count > 1);
             var mark = Driver.Mark();
@@ -118,13 +119,16 @@ namespace LorsaLin.Tests
             Driver.Wait(() => Row(page, 5101).STATE == EN_ROW_STATE.TODO, "the list to reload");
             Close(popup);
 
-            // A closed row: no action, printing only; mario's printer prints every collo.
+            // A closed row: no action, printing only; mario's printer prints every collo. Closed,
+            // the popup tells its caller that nothing changed.
             popup = OpenRow(page, 5103);
+            var result = popup.Result;
             Assert.False(popup.OpeButtonVisible);
             Driver.Ui(() => popup.PrintCommand.Execute(null));
             Assert.Equal("Stampare le 5 etichette dei supporti?", Driver.AnswerMessage(true));
             Driver.Wait(() => popup.Message == "Stampate 5 etichette!", "the print");
             Close(popup);
+            Assert.True(result.Wait(5000) && !result.Result);
         }
 
         [Fact]

@@ -42,21 +42,72 @@ namespace LorsaLin.Tests
         [Fact]
         public async System.Threading.Tasks.Task Gs1128CodeIsSplitIntoItsFields()
         {
-            Dictionary<en_barcode_fields, object> got = null;
-            var subscriber = new object();
-            MessagingCenter.Subscribe<Dictionary<en_barcode_fields, object>>(subscriber, EN_BC_EVENTS.EAN128.ToString(), d => got = d);
-            try
+            async System.Threading.Tasks.Task<Dictionary<en_barcode_fields, object>> Parse(string code)
             {
-                BarcodeManager.Instance.MessagingEnabled = true;
-                await BarcodeManager.Instance.Elaborate("00123456789012345678" + "10LOT7\u001d" + "3705", "GS1_128");
+                Dictionary<en_barcode_fields, object> got = null;
+                var subscriber = new object();
+                MessagingCenter.Subscribe<Dictionary<en_barcode_fields, object>>(subscriber, EN_BC_EVENTS.EAN128.ToString(), d => got = d);
+                try
+                {
+                    BarcodeManager.Instance.MessagingEnabled = true;
+                    await BarcodeManager.Instance.Elaborate(code, "GS1_128");
+                }
+                finally
+                {
+                    MessagingCenter.Unsubscribe<Dictionary<en_barcode_fields, object>>(subscriber, EN_BC_EVENTS.EAN128.ToString());
+                }
+                return got;
             }
-            finally
-            {
-                MessagingCenter.Unsubscribe<Dictionary<en_barcode_fields, object>>(subscriber, EN_BC_EVENTS.EAN128.ToString());
-            }
+            var got = await Parse("00123456789012345678" + "10LOT7\u001d" + "3705");
             Assert.Equal("123456789012345678", got[en_barcode_fields.SSCC]);
             Assert.Equal("LOT7", got[en_barcode_fields.LOTTO]);
             Assert.Equal("5", got[en_barcode_fields.COLLI]);
+
+            // An 18-character lot is no SSCC; best-before and expiry together keep the expiry; a
+            // short last field is read.
+            got = await Parse("10ABCDEFGHIJKLMNOP\u001d" + "1524010117250101" + "375");
+            Assert.Equal("ABCDEFGHIJKLMNOP", got[en_barcode_fields.LOTTO]);
+            Assert.False(got.ContainsKey(en_barcode_fields.SSCC));
+            Assert.Equal("250101", got[en_barcode_fields.DATASCAD6]);
+            Assert.Equal("5", got[en_barcode_fields.COLLI]);
+        }
+
+        [Fact]
+        public void TimesBeforeTenAndLongNumbersKeepTheirDigits()
+        {
+            Assert.Equal("09:30", 93005.ToTimeString());
+            Assert.Equal("09:30", new OutTimeConverter().Convert((int?)93005, typeof(string), null, System.Globalization.CultureInfo.InvariantCulture));
+            Assert.Equal(3000000000L, "3000000000".ToLong());
+        }
+
+        [Fact]
+        public void ARowWithoutAnOrderKeepsItsStateAndQuantities()
+        {
+            var qta = new QtaSupporti { Pedane = 1 };
+            var row = new TravelRowViewModel(new TravelRowModel { RowState = EN_ROW_STATE.TODO, QtaSup = qta }, new TravelModel { ArrDep = EN_ARRDEP.DEP });
+            Assert.Equal((EN_ROW_STATE.TODO, qta, EN_ARRDEP.DEP), (row.RowState, row.QtaSup, row.ArrDep));
+            Assert.Null(row.DataCaricoOut);
+            Assert.Null(row.DataScaricoOut);
+        }
+
+        [Fact]
+        public void AWrappedErrorStaysAnError()
+        {
+            var error = new Outcome<object, DataException>(new DataException(DataException.Types.generic, "x"));
+            Assert.Equal(OutcomeDataEvents.error, new OutcomeData<object, DataException>(error, true).Event);
+            Assert.Equal(OutcomeDataEvents.error, new OutcomeData<object, DataException>((object)error, true).Event);
+        }
+
+        [Fact]
+        public async System.Threading.Tasks.Task APageTaskEndsBusyAndNavigationLockWhateverItsEnd()
+        {
+            var page = new ContentBasePage(EN_PAGE.ARRDEP);
+            Assert.True(await page.RunTask(System.Threading.Tasks.Task.FromResult(true)));
+            Assert.True(!page.IsBusy && page.CanNavigate);
+            Assert.False(await page.RunTask(System.Threading.Tasks.Task.FromCanceled<bool>(new System.Threading.CancellationToken(true))));
+            Assert.True(!page.IsBusy && page.CanNavigate);
+            await Assert.ThrowsAsync<InvalidOperationException>(() => page.RunTask(System.Threading.Tasks.Task.FromException<bool>(new InvalidOperationException()), handleException: false));
+            Assert.True(!page.IsBusy && page.CanNavigate);
         }
 
         [Fact]

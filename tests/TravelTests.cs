@@ -82,6 +82,15 @@ namespace LorsaLin.Tests
             HeadlessDevice.WaitIdle();
             Driver.Ui(() => binder.ReloadCommand.Execute(null));
             Driver.Wait(() => Shown(page).Length == 3, "the reload");
+
+            // A load that fails while a filter is set leaves an empty list.
+            var errors = HeadlessDevice.Errors.Count;
+            Filter(false, false, true, null);
+            Driver.Server.Stop();
+            Driver.Ui(() => binder.ReloadCommand.Execute(null));
+            Assert.False(string.IsNullOrEmpty(Driver.AnswerMessage()));
+            Driver.Wait(() => binder.EmptyMessageVisible, "LISTA VUOTA");
+            Assert.Equal(errors, HeadlessDevice.Errors.Count);
         }
 
         [Fact]
@@ -178,7 +187,10 @@ namespace LorsaLin.Tests
             Driver.Ui(() => popup.CancelCommand.Execute(null));
             popup = OpenRow(page, 1004);
             Assert.False(popup.OpeButtonVisible);
+            // Closed, the popup tells its caller that nothing changed.
+            var result = popup.Result;
             Driver.Ui(() => popup.CancelCommand.Execute(null));
+            Assert.True(result.Wait(5000) && !result.Result);
         }
 
         [Fact]
@@ -224,6 +236,15 @@ namespace LorsaLin.Tests
             Driver.Wait(() => PopupNavigation.Instance.PopupStack.Count == 0, "the popup to close");
             Driver.Ui(() => Binder(page).ScanPageCommand.Execute(null));
             Assert.NotSame(popup, Driver.TopPopup<PopUpScanOpe>());
+        }
+
+        [Fact]
+        public void ATripOpensByTheIdOfOneOfItsRows()
+        {
+            OpenArrivals();
+            Driver.Ui(() => Shell.Current.GoToAsync("/TravelPage?IDDettViaggio=1002&ArrDep=ARR"));
+            var page = Driver.WaitForPage<TravelPage>();
+            Driver.Wait(() => Binder(page).Travel?.IDViaggio == 100, "the trip of the row");
         }
 
         [Fact]
