@@ -25,6 +25,8 @@ namespace LorsaLin.Tests
             Driver.Login();
             var binder = OpenSettings();
             Assert.True(IPAddress.TryParse(binder.DeviceIP, out _));
+            var wifi = (Android.Net.Wifi.WifiManager)Android.App.Application.Context.GetSystemService(Android.Content.Context.WifiService);
+            Assert.Equal(new IPAddress(BitConverter.GetBytes(wifi.ConnectionInfo.IpAddress)).ToString(), DependencyService.Get<INetworkService>().GetIP());
             Assert.Equal("PRT01", binder.PrinterCode);
 
             Driver.Click(HeadlessDevice.CurrentPage, "CANCELLA DATI");

@@ -28,8 +28,7 @@ namespace LorsaLin.Droid
         }
 
         /// <summary>
-        /// Returns the local host address; the Wi-Fi IP value read beforehand is not part of the
-        /// result.
+        /// Returns the Wi-Fi IP address (a little-endian int) in dotted form.
         /// </summary>
         public string GetIP()
         {
@@ -37,7 +36,7 @@ namespace LorsaLin.Droid
             {
                 WifiManager wifiManager = (WifiManager)Context.GetSystemService(Android.Content.Context.WifiService);
                 int ipAddress = wifiManager.ConnectionInfo.IpAddress;
-                return Java.Net.InetAddress.LocalHost.ToString();
+                return new IPAddress((uint)ipAddress).ToString();
             }
             catch (Exception ex)
             {
