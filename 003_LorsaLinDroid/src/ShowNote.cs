@@ -148,6 +148,7 @@ namespace LorsaLin.Droid
 
         public override void OnReceive(Context context, Intent intent)
         {
+            ICursor c = null;
             try
             {
                 string action = intent.Action;
@@ -157,7 +158,7 @@ namespace LorsaLin.Droid
                     long downloadId = intent.GetLongExtra(DownloadManager.ExtraDownloadId, 0);
                     DownloadManager.Query query = new DownloadManager.Query();
                     query.SetFilterById(enqueue);
-                    ICursor c = dm.InvokeQuery(query);
+                    c = dm.InvokeQuery(query);
                     if (c.MoveToFirst())
                     {
                         int columnIndex = c.GetColumnIndex(DownloadManager.ColumnStatus);
@@ -184,20 +185,27 @@ namespace LorsaLin.Droid
                                 {
                                     Toast.MakeText(ApplicationContext, "Installo Applicazione...Attendere", ToastLength.Short).Show();
                                     //Custom installer code here for rooted devices
-                                    Java.IO.File file = new Java.IO.File(Android.OS.Environment.DirectoryDownloads + UpdateServiceConstants.AppApkName);
+                                    Java.IO.File file = new Java.IO.File(Android.OS.Environment.GetExternalStoragePublicDirectory(Android.OS.Environment.DirectoryDownloads) + "/" + UpdateServiceConstants.AppApkName);
                                     if (file.Exists())
                                     {
                                         try
                                         {
-                                            string root = "pm install -r " + Android.OS.Environment.DirectoryDownloads + "/" + UpdateServiceConstants.AppApkName;
+                                            string root = "pm install -r " + file;
                                             // Device is ROOTED Just run command.
                                             Java.Lang.Process suProcess = Java.Lang.Runtime.GetRuntime().Exec(new string[] { "su", "-c", root });
-                                            suProcess.WaitFor();
-                                            Toast.MakeText(ApplicationContext, "App aggiornata con successo.", ToastLength.Short).Show();
+                                            if (suProcess.WaitFor() == 0)
+                                            {
+                                                Toast.MakeText(ApplicationContext, "App aggiornata con successo.", ToastLength.Short).Show();
+                                            }
+                                            else
+                                            {
+                                                Toast.MakeText(ApplicationContext, "Errore durante l'aggiornamento...Riprova più tardi.", ToastLength.Short).Show();
+                                            }
                                         }
-                                        catch (Exception)
+                                        catch (Exception ex)
                                         {
-
+                                            App.TrackError(ex);
+                                            Toast.MakeText(ApplicationContext, "Errore durante l'aggiornamento...Riprova più tardi.", ToastLength.Short).Show();
                                         }
                                     }
                                 }
@@ -205,12 +213,15 @@ namespace LorsaLin.Droid
 
                         }
                     }
-                    c.Close();
                 }
             }
             catch (Exception ex)
             {
                 App.TrackError(ex);
+            }
+            finally
+            {
+                c?.Close();
             }
 
         }
