@@ -23,6 +23,7 @@ namespace LorsaLin.Droid
             try
             {
                 Android.Media.MediaPlayer mp4 = Android.Media.MediaPlayer.Create(Android.App.Application.Context, Resource.Raw.wavsuccess);
+                mp4.Completion += (sender, e) => mp4.Release();
                 mp4.Start();
             }
             catch (Exception ex)

@@ -62,7 +62,17 @@ namespace Android.Media
 
         public static MediaPlayer Create(Android.Content.Context context, int resid) => new MediaPlayer(resid);
 
-        public void Start() => Android.App.HeadlessDevice.Print("SOUND: resource 0x" + resid.ToString("x8"));
+        /// <summary>Raised on the UI thread when the sound has played to its end.</summary>
+        public event System.EventHandler Completion;
+
+        public void Start()
+        {
+            Android.App.HeadlessDevice.Print("SOUND: resource 0x" + resid.ToString("x8"));
+            Android.App.HeadlessDevice.Post(() => Completion?.Invoke(this, System.EventArgs.Empty));
+        }
+
+        /// <summary>There is no native player here: nothing to free.</summary>
+        public void Release() { }
     }
 
     public static class RingtoneManager
