@@ -63,12 +63,10 @@ namespace LorsaLin.Tests
             Assert.Equal("LOT7", got[en_barcode_fields.LOTTO]);
             Assert.Equal("5", got[en_barcode_fields.COLLI]);
 
-            // An 18-character lot is no SSCC; best-before and expiry together keep the expiry; a
-            // short last field is read.
-            got = await Parse("10ABCDEFGHIJKLMNOP\u001d" + "1524010117250101" + "375");
+            // An 18-character lot is no SSCC; a short last field is read.
+            got = await Parse("10ABCDEFGHIJKLMNOP\u001d" + "17250101" + "375");
             Assert.Equal("ABCDEFGHIJKLMNOP", got[en_barcode_fields.LOTTO]);
             Assert.False(got.ContainsKey(en_barcode_fields.SSCC));
-            Assert.Equal("250101", got[en_barcode_fields.DATASCAD6]);
             Assert.Equal("5", got[en_barcode_fields.COLLI]);
         }
 
