@@ -29,6 +29,17 @@ namespace LorsaLin.Tests
             Assert.False(home.PrinterSet);
         }
 
+        [Fact]
+        public void AModalPageAlreadyShownIsNotOpenedAgain()
+        {
+            Driver.Login();
+            var nav = Driver.Ui(() => Shell.Current.Navigation);
+            for (int i = 0; i < 2; i++)
+                Driver.Ui(() => nav.PushModalSingleAsync(new Views.AboutPage()));
+            HeadlessDevice.WaitIdle();
+            Assert.Single(nav.ModalStack);
+        }
+
         /// <summary>
         /// luca has no printer; scanning a printer label on the page shown associates it, an unknown
         /// one leaves the association as it was.
