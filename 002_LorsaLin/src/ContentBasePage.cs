@@ -36,9 +36,8 @@ namespace LorsaLin
                 // Passing lockNavigation false keeps CanNavigate true while busy.
                 UpdateIsBusy(true, lockNavigation);
                 ret = await task;
-                UpdateIsBusy(false, false);
             }
-            catch (TaskCanceledException) { UpdateIsBusy(false, false); }
+            catch (TaskCanceledException) { }
             catch (AggregateException aggregateEx)
             {
                 // The innermost exception is tracked, not the AggregateException wrapper.
@@ -51,9 +50,10 @@ namespace LorsaLin
             {
                 exception = ex;
             }
+            // Whatever the end of the task, the page is no longer busy and navigation is free.
+            UpdateIsBusy(false, false);
             if (exception != null)
             {
-                UpdateIsBusy(false, false);
                 if (handleException)
                 {
                     App.TrackError(exception);

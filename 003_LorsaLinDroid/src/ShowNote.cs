@@ -193,14 +193,8 @@ namespace LorsaLin.Droid
                                             string root = "pm install -r " + file;
                                             // Device is ROOTED Just run command.
                                             Java.Lang.Process suProcess = Java.Lang.Runtime.GetRuntime().Exec(new string[] { "su", "-c", root });
-                                            if (suProcess.WaitFor() == 0)
-                                            {
-                                                Toast.MakeText(ApplicationContext, "App aggiornata con successo.", ToastLength.Short).Show();
-                                            }
-                                            else
-                                            {
-                                                Toast.MakeText(ApplicationContext, "Errore durante l'aggiornamento...Riprova più tardi.", ToastLength.Short).Show();
-                                            }
+                                            bool installed = suProcess.WaitFor() == 0;
+                                            Toast.MakeText(ApplicationContext, installed ? "App aggiornata con successo." : "Errore durante l'aggiornamento...Riprova più tardi.", ToastLength.Short).Show();
                                         }
                                         catch (Exception ex)
                                         {
