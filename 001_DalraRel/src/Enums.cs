@@ -48,7 +48,7 @@ namespace DalraRel
             T[] ret = new T[arr.Length];
             for (var i = 0; i < arr.Length; i++)
             {
-                ret[i] = arr[i].ToString().Trim().ToEnum(defaultValue);
+                ret[i] = arr[i].Trim().ToEnum(defaultValue);
             }
 
             return ret;
@@ -108,7 +108,7 @@ namespace DalraRel
         {
             try
             {
-                var i = int.Parse(str);
+                int.Parse(str);
                 return true;
             }
             catch { return false; }

@@ -155,34 +155,30 @@ namespace LorsaLin.Droid
             { "109", "OCR" }
         };
 
-        public override void OnReceive(Context context, Intent i)
+        public override void OnReceive(Context context, Intent intent)
         {
             try
             {
                 // Throws on an intent without an action. The catch then still emits an event
                 // carrying the intent's data string.
-                if (i.Action.Equals(IntentAction))
+                if (intent.Action.Equals(IntentAction))
                 {
                     string scanData = "";
                     string barcodeScanType = "";
                     // A missing source extra counts as "scanner", so devices that do not send one
                     // are accepted.
-                    string source = i.GetStringExtra(SOURCE_TAG);
+                    string source = intent.GetStringExtra(SOURCE_TAG);
                     if (source == null)
                         source = "scanner";
 
-                    String data = i.GetStringExtra(DATA_STRING_TAG);
-                    int dataLength = 0;
-                    if (data != null)
-                        dataLength = data.Length;
-
-                    String state = SCAN_STATE != null ? i.GetStringExtra(SCAN_STATE) : "ok";
+                    String data = intent.GetStringExtra(DATA_STRING_TAG);
+                    String state = SCAN_STATE != null ? intent.GetStringExtra(SCAN_STATE) : "ok";
 
                     // Other sources, or empty data, still raise the event but with an empty scan
                     // and an empty type.
                     if (source.Equals("scanner") && data != null && data.Length > 0)
                     {
-                        barcodeScanType = i.GetStringExtra(LABEL_TYPE_TAG);
+                        barcodeScanType = intent.GetStringExtra(LABEL_TYPE_TAG);
                         if (barcodeScanType != null && barcodeScanType.Length > 0)
                         {
                             if (SymbologyDict.ContainsKey(barcodeScanType))
@@ -193,7 +189,7 @@ namespace LorsaLin.Droid
                         else
                             barcodeScanType = "Unknown";
 
-                        scanData = $"{data}";
+                        scanData = data;
                     }
                     scanDataReceived?.Invoke(this, new StatusEventArgs(scanData, barcodeScanType));
                 }
@@ -201,12 +197,12 @@ namespace LorsaLin.Droid
                 {
                     // Intents with any other action are forwarded with the raw data string and no
                     // type.
-                    scanDataReceived?.Invoke(this, new StatusEventArgs(i.DataString, null));
+                    scanDataReceived?.Invoke(this, new StatusEventArgs(intent.DataString, null));
                 }
             }
             catch (Exception ex)
             {
-                scanDataReceived?.Invoke(this, new StatusEventArgs(i.DataString, null));
+                scanDataReceived?.Invoke(this, new StatusEventArgs(intent.DataString, null));
                 App.TrackError(ex);
             }
         }

@@ -111,8 +111,6 @@ namespace LorsaLin.Droid
         public static void Init(Context context)
         {
             _context = context;
-
-            EN_MANUFACTORER manufact = App.MANUFACTORER;
         }
 
         /// <summary>
@@ -169,8 +167,7 @@ namespace LorsaLin.Droid
             {
                 if (!IntentDefs.ContainsKey(App.MANUFACTORER))
                 {
-                    Exception ex = new Exception("No barcode defs found");
-                    App.TrackError(ex);
+                    App.TrackError(new Exception("No barcode defs found"));
                     return;
                 }
 

@@ -62,8 +62,7 @@ namespace LorsaLin.Droid
         {
             try
             {
-                var url2 = new Java.Net.URL(url);
-                Java.IO.BufferedInputStream inStream = new Java.IO.BufferedInputStream(url2.OpenStream());
+                Java.IO.BufferedInputStream inStream = new Java.IO.BufferedInputStream(new Java.Net.URL(url).OpenStream());
                 Java.IO.FileOutputStream outStream = new Java.IO.FileOutputStream(outputFile);
 
                 byte[] buffer = new byte[1024];

@@ -5,7 +5,6 @@ using System;
 using System.Net;
 using Android.Text;
 
-using nm = Android.Net.Wifi;
 using Xamarin.Forms;
 using Java.Net;
 using Android.App;
@@ -52,8 +51,7 @@ namespace LorsaLin.Droid
                 // Takes only the first resolved address, mapped to IPv4, and returns null when
                 // none resolve.
                 var ipAdresses = System.Net.Dns.GetHostAddresses(System.Net.Dns.GetHostName());
-                var ipAdress = ipAdresses != null && ipAdresses.Length > 0 ? ipAdresses[0].MapToIPv4().ToString() : null;
-                return ipAdress;
+                return ipAdresses != null && ipAdresses.Length > 0 ? ipAdresses[0].MapToIPv4().ToString() : null;
             }
             catch (Exception ex)
             {
@@ -66,7 +64,7 @@ namespace LorsaLin.Droid
         {
             try
             {
-                nm.WifiManager wifiManager = (nm.WifiManager)Context.GetSystemService(Android.Content.Context.WifiService);
+                WifiManager wifiManager = (WifiManager)Context.GetSystemService(Android.Content.Context.WifiService);
                 return wifiManager.ConnectionInfo.SSID;
             }
             catch (Exception ex)
@@ -83,12 +81,7 @@ namespace LorsaLin.Droid
         {
             try
             {
-                nm.WifiManager wifiManager = (nm.WifiManager)Context.GetSystemService(Android.Content.Context.WifiService);
-                var ssid = wifiManager.ConnectionInfo.SSID;
-                var mac = wifiManager.ConnectionInfo.MacAddress;
-                var BSSID = wifiManager.ConnectionInfo.BSSID;
-                var RSSI = wifiManager.ConnectionInfo.Rssi;
-
+                WifiManager wifiManager = (WifiManager)Context.GetSystemService(Android.Content.Context.WifiService);
                 return new DalraRel.DevWifiInfo { SSID = wifiManager.ConnectionInfo.SSID, Mac = wifiManager.ConnectionInfo.MacAddress, BSSID = wifiManager.ConnectionInfo.BSSID, RSSI = wifiManager.ConnectionInfo.Rssi };
 
         }

@@ -22,9 +22,9 @@ namespace LorsaLin.Droid
         {
             try
             {
-                Android.Media.MediaPlayer mp4 = Android.Media.MediaPlayer.Create(Android.App.Application.Context, Resource.Raw.wavsuccess);
-                mp4.Completion += (sender, e) => mp4.Release();
-                mp4.Start();
+                Android.Media.MediaPlayer player = Android.Media.MediaPlayer.Create(Android.App.Application.Context, Resource.Raw.wavsuccess);
+                player.Completion += (sender, e) => player.Release();
+                player.Start();
             }
             catch (Exception ex)
             {

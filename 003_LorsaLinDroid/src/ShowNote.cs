@@ -45,14 +45,14 @@ namespace LorsaLin.Droid
         protected override void OnCreate(Bundle savedInstanceState)
         {
             base.OnCreate(savedInstanceState);
-            using (var isDialog = new Android.App.AlertDialog.Builder(this))
+            using (var builder = new Android.App.AlertDialog.Builder(this))
             {
-                isDialog.SetTitle("Avviso");
-                isDialog.SetMessage("Scaricare l'aggiornamento?. Versione corrente " + AppInfo.VersionString + " (" + AppInfo.BuildString + "). Premere OK per aggiornare.");
-                isDialog.SetPositiveButton("OK", OkAction);
-                isDialog.SetNegativeButton("Cancel", CancelAction);
+                builder.SetTitle("Avviso");
+                builder.SetMessage("Scaricare l'aggiornamento?. Versione corrente " + AppInfo.VersionString + " (" + AppInfo.BuildString + "). Premere OK per aggiornare.");
+                builder.SetPositiveButton("OK", OkAction);
+                builder.SetNegativeButton("Cancel", CancelAction);
 
-                var dialog = isDialog.Create();
+                var dialog = builder.Create();
                 dialog.Show();
             }                   
         }
@@ -190,9 +190,9 @@ namespace LorsaLin.Droid
                                     {
                                         try
                                         {
-                                            string root = "pm install -r " + file;
+                                            string installCommand = "pm install -r " + file;
                                             // Device is ROOTED Just run command.
-                                            Java.Lang.Process suProcess = Java.Lang.Runtime.GetRuntime().Exec(new string[] { "su", "-c", root });
+                                            Java.Lang.Process suProcess = Java.Lang.Runtime.GetRuntime().Exec(new string[] { "su", "-c", installCommand });
                                             bool installed = suProcess.WaitFor() == 0;
                                             Toast.MakeText(ApplicationContext, installed ? "App aggiornata con successo." : "Errore durante l'aggiornamento...Riprova più tardi.", ToastLength.Short).Show();
                                         }
