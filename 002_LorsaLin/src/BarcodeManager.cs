@@ -93,8 +93,7 @@ namespace LorsaLin
         private async void BCSCANNER_EventDataRead(object sender, BarcodeScannerEventArgs e)
         {
             string data = e.BC.Data;
-            BarcodeModel bc = e.BC;
-            ParsedBarcodeModel pb = new ParsedBarcodeModel(bc);
+            ParsedBarcodeModel pb = new ParsedBarcodeModel(e.BC);
             if (data != null)
             {
                 await this.Elaborate(pb);
@@ -243,8 +242,7 @@ namespace LorsaLin
             {
                 App.TrackError(r1.Error);
             }
-            var r2 = await Instance.Start();
-            return r2;
+            return await Instance.Start();
         }
 
         private async void BCREADER_EventDataRead(object sender, BarcodeReaders.BarcodeReaderEventArgs e)
@@ -259,8 +257,8 @@ namespace LorsaLin
         /// <summary>
         /// Splits a GS1-128 string on GS (ASCII 29) and reads fixed-length application identifiers
         /// from each part. For example, "0012345678901234567837" followed by "05" gives SSCC
-        /// "123456789012345678" and COLLI "5". Any exception, including a duplicate key or a part
-        /// shorter than 4 chars, returns null.
+        /// "123456789012345678" and COLLI "5". Any exception, including a duplicate key or a field
+        /// shorter than its AI's fixed length, returns null.
         /// </summary>
         private Dictionary<en_barcode_fields, object> ParseBarcode128(string barcode)
         {
@@ -296,7 +294,6 @@ namespace LorsaLin
                         }
                         x = barcodePart.Substring(i); //Il "vecchio" barcode GS1
                         prefix = x.Substring(0, Math.Min(2, x.Length));
-                        string prefix3 = x.Substring(0, Math.Min(3, x.Length));
                         prefix4 = x.Substring(0, Math.Min(4, x.Length));
 
                         // An 18-char barcode is taken as a bare SSCC with no AI, and a 20-char
@@ -416,8 +413,8 @@ namespace LorsaLin
 
         /// <summary>
         /// Subscribers to EvDataReceived always get the raw data, even when MessagingEnabled is
-        /// false. Printer labels take priority over GS1 parsing, and a GS1 result is broadcast only
-        /// when at least one field was read.
+        /// false. Printer labels take priority over GS1 parsing, and a GS1 result is broadcast whenever
+        /// ParseBarcode128 does not fail (its map always holds BUFFER).
         /// </summary>
         private async System.Threading.Tasks.Task Elaborate(ParsedBarcodeModel barcodeData)
         {

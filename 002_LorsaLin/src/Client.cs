@@ -65,7 +65,6 @@ namespace LorsaLin
             {
                 if (cts != null)
                 {
-                    CancellationToken ct = cts.Token;
                     if (cts.Token.CanBeCanceled)
                     {
                         cts.Cancel();

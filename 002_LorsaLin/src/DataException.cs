@@ -52,7 +52,7 @@ namespace LorsaLin
         /// </summary>
         public static DataException FromRemoteException(RemoteException exception)
         {
-            if (exception.StatusCode == 400)
+            if (exception.StatusCode == ClientConstants.Doc.Resource.StatusCode.Malformed)
             {
                 return new DataException(Types.invalidData,"Errore dati non validi");
             }

@@ -120,7 +120,7 @@ public static class DateTimeExtensions {
             // The parse is done only to reject impossible calendar dates; its result is never
             // used, and its interpretation of the day and month order depends on the current
             // culture.
-            var dataCheck = DateTime.Parse(rAnno.ToString() + "/" + rMese.ToString() + "/" + rGiorno.ToString());
+            DateTime.Parse(rAnno.ToString() + "/" + rMese.ToString() + "/" + rGiorno.ToString());
             // Years outside 2017 to 2100 are rejected even when the date is a real one.
             if (rAnno < 2017 || rAnno > 2100) return false;
             return true;

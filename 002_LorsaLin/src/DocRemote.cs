@@ -13,7 +13,7 @@ namespace LorsaLin
         private static readonly string source = "Doc REMOTE";
         private static readonly string DocResource = ClientConstants.Doc.Resource.ResourcePath;
         private static readonly string DocAuthHeaderKey = ClientConstants.Doc.HeaderKey.Authorization;
-        private static readonly int DocSuccessCode = 200;
+        private static readonly int DocSuccessCode = ClientConstants.Doc.Resource.StatusCode.Ok;
 
         public DocRemote(Client client)
         {
@@ -33,7 +33,6 @@ namespace LorsaLin
                 //recupero dati orario arriv previsti 
                 var method = HttpMethod.Post;
                 var resource = DocResource;
-                var headerKey = DocAuthHeaderKey;
                 var data_request = new ArrivalsModelRequest
                 {
                     MagId = idMag,
@@ -66,8 +65,7 @@ namespace LorsaLin
                     // "1,5" parse as one and a half; the invariant culture would read the comma
                     // differently and fail or misread them.
                     settings.Culture = new CultureInfo("it-IT");
-                    var content = new Outcome<ArrivalsModelResponse, DataException>(JsonConvert.DeserializeObject<ArrivalsModelResponse>(responseContent, settings));
-                    return content;
+                    return new Outcome<ArrivalsModelResponse, DataException>(JsonConvert.DeserializeObject<ArrivalsModelResponse>(responseContent, settings));
                 }
 
                 // Thrown inside the try so the catch below turns it, like any network or parse
@@ -97,7 +95,6 @@ namespace LorsaLin
                 //recupero dati orario arriv Diretti previsti 
                 var method = HttpMethod.Post;
                 var resource = DocResource;
-                var headerKey = DocAuthHeaderKey;
                 var data_request = new DirectArrivalsModelRequest
                 {
                     MagId = idMag,
@@ -118,8 +115,7 @@ namespace LorsaLin
                     var settings = new Newtonsoft.Json.JsonSerializerSettings();
                     settings.Culture = new CultureInfo("it-IT");
 
-                    var content = new Outcome<DirectArrivalsModelResponse, DataException>(JsonConvert.DeserializeObject<DirectArrivalsModelResponse>(responseContent, settings));
-                    return content;
+                    return new Outcome<DirectArrivalsModelResponse, DataException>(JsonConvert.DeserializeObject<DirectArrivalsModelResponse>(responseContent, settings));
                 }
 
                 throw new RemoteException(statusCode, reqOutCome.ReasonPhrase);
@@ -144,7 +140,6 @@ namespace LorsaLin
                 //recupero dati orario Partenze previste 
                 var method = HttpMethod.Post;
                 var resource = DocResource;
-                var headerKey = DocAuthHeaderKey;
                 var data_request = new DeparturesModelRequest
                 {
                     MagId = idMag,
@@ -165,8 +160,7 @@ namespace LorsaLin
                     var settings = new Newtonsoft.Json.JsonSerializerSettings();
                     settings.Culture = new CultureInfo("it-IT");
 
-                    var content = new Outcome<DeparturesModelResponse, DataException>(JsonConvert.DeserializeObject<DeparturesModelResponse>(responseContent, settings));
-                    return content;
+                    return new Outcome<DeparturesModelResponse, DataException>(JsonConvert.DeserializeObject<DeparturesModelResponse>(responseContent, settings));
                 }
 
                 throw new RemoteException(statusCode, reqOutCome.ReasonPhrase);
@@ -218,7 +212,6 @@ namespace LorsaLin
                 //recupero Viaggio ricercando per Label 
                 var method = HttpMethod.Post;
                 var resource = DocResource;
-                var headerKey = DocAuthHeaderKey;
 
                 var data_request = new TravelModelRequest
                 {
@@ -246,8 +239,7 @@ namespace LorsaLin
                     var settings = new Newtonsoft.Json.JsonSerializerSettings();
                     settings.Culture = new CultureInfo("it-IT");
 
-                    var content = new Outcome<TravelModelResponse, DataException>(JsonConvert.DeserializeObject<TravelModelResponse>(responseContent, settings));
-                    return content;
+                    return new Outcome<TravelModelResponse, DataException>(JsonConvert.DeserializeObject<TravelModelResponse>(responseContent, settings));
                 }
 
                 throw new RemoteException(statusCode, reqOutCome.ReasonPhrase);
@@ -272,7 +264,6 @@ namespace LorsaLin
             {
                 var method = HttpMethod.Post;
                 var resource = DocResource;
-                var headerKey = DocAuthHeaderKey;
 
                 var data_request = new LabelInfoModelRequest
                 {
@@ -296,8 +287,7 @@ namespace LorsaLin
                     var settings = new Newtonsoft.Json.JsonSerializerSettings();
                     settings.Culture = new CultureInfo("it-IT");
 
-                    var content = new Outcome<LabelInfoModelResponse, DataException>(JsonConvert.DeserializeObject<LabelInfoModelResponse>(responseContent, settings));
-                    return content;
+                    return new Outcome<LabelInfoModelResponse, DataException>(JsonConvert.DeserializeObject<LabelInfoModelResponse>(responseContent, settings));
                 }
 
                 throw new RemoteException(statusCode, reqOutCome.ReasonPhrase);
@@ -323,7 +313,6 @@ namespace LorsaLin
                 //recupero dati dettagli della piattaforma 
                 var method = HttpMethod.Post;
                 var resource = DocResource;
-                var headerKey = DocAuthHeaderKey;
 
                 var data_request = new PiatArrivalDetailModelRequest
                 {
@@ -346,8 +335,7 @@ namespace LorsaLin
                     _client.Dispose();
                     var settings = new Newtonsoft.Json.JsonSerializerSettings();
                     settings.Culture = new CultureInfo("it-IT");
-                    var content = new Outcome<PiatArrivalDetailModelResponse, DataException>(JsonConvert.DeserializeObject<PiatArrivalDetailModelResponse>(responseContent, settings));
-                    return content;
+                    return new Outcome<PiatArrivalDetailModelResponse, DataException>(JsonConvert.DeserializeObject<PiatArrivalDetailModelResponse>(responseContent, settings));
                 }
 
                 throw new RemoteException(statusCode, reqOutCome.ReasonPhrase);
@@ -372,7 +360,6 @@ namespace LorsaLin
             {
                 var method = HttpMethod.Post;
                 var resource = DocResource;
-                var headerKey = DocAuthHeaderKey;
 
                 var data_request = new ConfirmTravelDetailModelRequest
                 {
@@ -398,8 +385,7 @@ namespace LorsaLin
                     var settings = new Newtonsoft.Json.JsonSerializerSettings();
                     settings.Culture = new CultureInfo("it-IT");
 
-                    var content = new Outcome<ConfirmTravelDetailModelResponse, DataException>(JsonConvert.DeserializeObject<ConfirmTravelDetailModelResponse>(responseContent, settings));
-                    return content;
+                    return new Outcome<ConfirmTravelDetailModelResponse, DataException>(JsonConvert.DeserializeObject<ConfirmTravelDetailModelResponse>(responseContent, settings));
                 }
 
                 throw new RemoteException(statusCode, reqOutCome.ReasonPhrase);
@@ -419,7 +405,6 @@ namespace LorsaLin
             {
                 var method = HttpMethod.Post;
                 var resource = DocResource;
-                var headerKey = DocAuthHeaderKey;
 
                 var data_request = new UndoTravelDetailModelRequest
                 {
@@ -444,8 +429,7 @@ namespace LorsaLin
                     var settings = new Newtonsoft.Json.JsonSerializerSettings();
                     settings.Culture = new CultureInfo("it-IT");
 
-                    var content = new Outcome<UndoTravelDetailModelResponse, DataException>(JsonConvert.DeserializeObject<UndoTravelDetailModelResponse>(responseContent, settings));
-                    return content;
+                    return new Outcome<UndoTravelDetailModelResponse, DataException>(JsonConvert.DeserializeObject<UndoTravelDetailModelResponse>(responseContent, settings));
                 }
 
                 throw new RemoteException(statusCode, reqOutCome.ReasonPhrase);
@@ -467,7 +451,6 @@ namespace LorsaLin
             {
                 var method = HttpMethod.Post;
                 var resource = DocResource;
-                var headerKey = DocAuthHeaderKey;
 
                 var data_request = new ConfirmPiatDetailModelRequest
                 {
@@ -491,8 +474,7 @@ namespace LorsaLin
                     var settings = new Newtonsoft.Json.JsonSerializerSettings();
                     settings.Culture = new CultureInfo("it-IT");
 
-                    var content = new Outcome<ConfirmPiatDetailModelResponse, DataException>(JsonConvert.DeserializeObject<ConfirmPiatDetailModelResponse>(responseContent, settings));
-                    return content;
+                    return new Outcome<ConfirmPiatDetailModelResponse, DataException>(JsonConvert.DeserializeObject<ConfirmPiatDetailModelResponse>(responseContent, settings));
                 }
 
                 throw new RemoteException(statusCode, reqOutCome.ReasonPhrase);
@@ -511,7 +493,6 @@ namespace LorsaLin
             {
                 var method = HttpMethod.Post;
                 var resource = DocResource;
-                var headerKey = DocAuthHeaderKey;
 
                 var data_request = new UndoPiatDetailModelRequest
                 {
@@ -535,8 +516,7 @@ namespace LorsaLin
                     var settings = new Newtonsoft.Json.JsonSerializerSettings();
                     settings.Culture = new CultureInfo("it-IT");
 
-                    var content = new Outcome<UndoPiatDetailModelResponse, DataException>(JsonConvert.DeserializeObject<UndoPiatDetailModelResponse>(responseContent, settings));
-                    return content;
+                    return new Outcome<UndoPiatDetailModelResponse, DataException>(JsonConvert.DeserializeObject<UndoPiatDetailModelResponse>(responseContent, settings));
                 }
 
                 throw new RemoteException(statusCode, reqOutCome.ReasonPhrase);
@@ -562,7 +542,6 @@ namespace LorsaLin
             {
                 var method = HttpMethod.Post;
                 var resource = DocResource;
-                var headerKey = DocAuthHeaderKey;
 
                 var data_request = new ConfirmLabelModelRequest
                 {
@@ -590,8 +569,7 @@ namespace LorsaLin
                     var settings = new Newtonsoft.Json.JsonSerializerSettings();
                     settings.Culture = new CultureInfo("it-IT");
 
-                    var content = new Outcome<ConfirmLabelModelResponse, DataException>(JsonConvert.DeserializeObject<ConfirmLabelModelResponse>(responseContent, settings));
-                    return content;
+                    return new Outcome<ConfirmLabelModelResponse, DataException>(JsonConvert.DeserializeObject<ConfirmLabelModelResponse>(responseContent, settings));
                 }
 
                 throw new RemoteException(statusCode, reqOutCome.ReasonPhrase);
@@ -616,7 +594,6 @@ namespace LorsaLin
             {
                 var method = HttpMethod.Post;
                 var resource = DocResource;
-                var headerKey = DocAuthHeaderKey;
 
                 // Unlike the other calls, session fields are set in the initializer; the effect is
                 // the same.
@@ -644,8 +621,7 @@ namespace LorsaLin
                     var settings = new Newtonsoft.Json.JsonSerializerSettings();
                     settings.Culture = new CultureInfo("it-IT");
 
-                    var content = new Outcome<PrintModelResponse, DataException>(JsonConvert.DeserializeObject<PrintModelResponse>(responseContent, settings));
-                    return content;
+                    return new Outcome<PrintModelResponse, DataException>(JsonConvert.DeserializeObject<PrintModelResponse>(responseContent, settings));
                 }
 
                 throw new RemoteException(statusCode, reqOutCome.ReasonPhrase);

@@ -6,7 +6,7 @@ namespace LorsaLin
 {
     /// <summary>
     /// Two-step use: PrepareRequest sets the pending request, then SendRequest sends it. The
-    /// overloads differ in payload, either form-style key/value pairs or a list of body objects.
+    /// overloads differ in payload: none, a JSON body (a list or a single object), or form-style key/value pairs.
     /// </summary>
     public interface IClient
     {

@@ -16,7 +16,6 @@ namespace LorsaLin
         public static async Task<Outcome<bool, System.Exception>> CheckSocketConnection(IPAddress ip, int port, int mSecTimeOut = 5000)
         {
             var tcpClient = new TcpClient();
-            var timeoutTask = new TaskCompletionSource<bool>();
 
             try
             {

@@ -25,7 +25,6 @@ namespace LorsaLin
         /// </summary>
         public static double ObjToDbl(object qta)
         {
-            var dblDetQta = 0.0;
             try
             {
                 if (qta == null)
@@ -51,13 +50,12 @@ namespace LorsaLin
                     {
                         return 0;
                     }
-                    dblDetQta = double.Parse(txtdetqta, CultureInfo.InvariantCulture);
-                    return dblDetQta;
+                    return double.Parse(txtdetqta, CultureInfo.InvariantCulture);
                 }
             }
             catch (Exception)
             {
-                return dblDetQta;
+                return 0;
             }
         }
     }

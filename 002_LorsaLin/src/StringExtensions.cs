@@ -39,8 +39,8 @@ public static class StringExtensions {
         if (arr == null) return null;
         var ris = new T[arr.Length];
         for (int i = 0; i < arr.Length; i++) {
-            // Every element is trimmed before lookup; a null element throws on ToString.
-            ris[i]= ToEnum<T>(arr[i].ToString().Trim(), defaultValue);
+            // Every element is trimmed before lookup; a null element throws on Trim.
+            ris[i]= ToEnum<T>(arr[i].Trim(), defaultValue);
         }
         return ris;
     }
@@ -50,8 +50,7 @@ public static class StringExtensions {
         try {
             // Two or more dots identify this barcode format; null text gives a null comparison,
             // which reads as false.
-            var r = str?.Count(c => c == '.') > 1;
-            return r;
+            return str?.Count(c => c == '.') > 1;
         }
         catch {
             return false;
@@ -62,7 +61,7 @@ public static class StringExtensions {
         try {
             // float.Parse follows the current culture, so whether "1,5" or "1.5" counts as a
             // number depends on device settings.
-            var a = float.Parse(str);
+            float.Parse(str);
             return true;
         }
         catch {
@@ -77,7 +76,7 @@ public static class StringExtensions {
         try {
             // This accepts only values in int range; longer digit strings are reported as
             // non-numeric.
-            var a = int.Parse(str);
+            int.Parse(str);
             return true;
         }
         catch {
@@ -102,8 +101,7 @@ public static class StringExtensions {
     public static bool IsAnEmail(string input) {
         string pattern = @"\A(?:[a-z0-9!#$%&'*+/=?^_`{|}~-]+(?:\.[a-z0-9!#$%&'*+/=?^_`{|}~-]+)*@(?:[a-z0-9](?:[a-z0-9-]*[a-z0-9])?\.)+[a-z0-9](?:[a-z0-9-]*[a-z0-9])?)\Z";
         // The timeout stops backtracking on long input; a timeout throws, as does a null input.
-        var a = Regex.IsMatch(input, pattern, RegexOptions.IgnoreCase, TimeSpan.FromMilliseconds(250));
-        return a;
+        return Regex.IsMatch(input, pattern, RegexOptions.IgnoreCase, TimeSpan.FromMilliseconds(250));
     }
     public static bool IsPhoneNumber(string input) {
         if (String.IsNullOrWhiteSpace(input)) return false;
@@ -111,8 +109,7 @@ public static class StringExtensions {
         // The pattern is anchored: the whole text, once spaces and hyphens are removed, must be
         // the ten digits.
         string pattern = @"^\+?[0-9]{10}$";
-        var a = Regex.IsMatch(input, pattern, RegexOptions.IgnoreCase, TimeSpan.FromMilliseconds(250));
-        return a;
+        return Regex.IsMatch(input, pattern, RegexOptions.IgnoreCase, TimeSpan.FromMilliseconds(250));
     }
     public static bool IsEmail(this string input) {
         return IsAnEmail(input);
@@ -124,7 +121,7 @@ public static class StringExtensions {
             int rAnno = int.Parse(date.Substring(0, 4));
             int rMese = int.Parse(date.Substring(4, 2));
             int rGiorno = int.Parse(date.Substring(6, 2));
-            var dataCheck = DateTime.Parse(rAnno.ToString() + "/" + rMese.ToString() + "/" + rGiorno.ToString());
+            DateTime.Parse(rAnno.ToString() + "/" + rMese.ToString() + "/" + rGiorno.ToString());
             if (rAnno < 2017 || rAnno > 2100) return false;
             return true;
         }
@@ -138,8 +135,7 @@ public static class StringExtensions {
             // A prefix is added only when the text lacks "http", so bare host names are checked as
             // absolute URLs.
             input = input.ToUrl();
-            var res=Uri.IsWellFormedUriString(input, UriKind.RelativeOrAbsolute);
-            return res;
+            return Uri.IsWellFormedUriString(input, UriKind.RelativeOrAbsolute);
         }
         catch {
             return false;

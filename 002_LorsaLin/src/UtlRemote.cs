@@ -25,7 +25,7 @@ namespace LorsaLin
         /// Only a plain 200 counts as success. Other 2xx codes such as 204 still fall through to
         /// the RemoteException branch.
         /// </summary>
-        static readonly int UtlSuccessCode = 200;
+        static readonly int UtlSuccessCode = ClientConstants.Doc.Resource.StatusCode.Ok;
 
         private Client _client;
 
@@ -45,7 +45,6 @@ namespace LorsaLin
             {
                 var method = HttpMethod.Post;
                 var resource = UtlRemote.UtlResource;
-                var authHeader = UtlRemote.UtlAuthHeaderKey;
 
                 // Without a logged user no request is sent, and the result is an invalidUser
                 // error.
@@ -115,7 +114,6 @@ namespace LorsaLin
             {
                 var method = HttpMethod.Post;
                 var resource = UtlRemote.UtlResource;
-                var authHeader = UtlRemote.UtlAuthHeaderKey;
 
                 if (!SessionManager.Instance.IsUserLogged) return new Outcome<PrintersModelResponse, DataException>(new DataException(DataException.Types.invalidUser));
 
@@ -161,7 +159,6 @@ namespace LorsaLin
             {
                 var method = HttpMethod.Post;
                 var resource = UtlRemote.UtlResource;
-                var authHeader = UtlRemote.UtlAuthHeaderKey;
 
                 var requestBody = new DevInfoModelRequest()
                 {
@@ -211,7 +208,6 @@ namespace LorsaLin
             {
                 var method = HttpMethod.Post;
                 var resource = UtlRemote.UtlResource;
-                var authHeader = UtlRemote.UtlAuthHeaderKey;
 
                 // Empty, blank or non-numeric ids return invalidUser without any network call.
                 if (string.IsNullOrWhiteSpace(idParameterUser) || !idParameterUser.IsNumeric())

@@ -26,11 +26,11 @@ namespace LorsaLin.BarcodeReaders
 
                 // Only strings longer than three characters are treated as prefixed; the prefix
                 // comparison here is case-sensitive, unlike GetBCRAFType.
-                string barcodePrefix = barcode.Length > 3 ? barcode.Substring(0, 3) : null;
+                string barcodePrefix = barcode.Length > RENVEVIAConst.BARCODE_PREFIX_LEN ? barcode.Substring(0, RENVEVIAConst.BARCODE_PREFIX_LEN) : null;
 
                 vals.Add(EN_BARCODE_FIELDS.BUFFER, barcode); 
 
-                if (barcode.Length > 3)
+                if (barcode.Length > RENVEVIAConst.BARCODE_PREFIX_LEN)
                 {
                     switch (barcodePrefix)
                     {
@@ -39,10 +39,10 @@ namespace LorsaLin.BarcodeReaders
                         case RENVEVIAConst.BARCODE_DOCOUT_PREFIX:
                             {
                                 // After the prefix the body is split on '@' as
-                                // doctype@yyyymmdd@code, so "TYPE@20240115@ABC" gives DATADOC
+                                // doctype@yyyymmdd@code, so "USC@20240115@ABC" gives DATADOC
                                 // 20240115 and NDOC "ABC".
                                 barcode = barcode.Remove(0, barcodePrefix.Length);
-                                var list = barcode.Split('@');
+                                var list = barcode.Split(RENVEVIAConst.RAF_BARCODE_SEP);
                                 if (list == null || list.Length == 0)
                                 {
                                     break;
@@ -53,7 +53,7 @@ namespace LorsaLin.BarcodeReaders
                                 // DATADOC and NDOC are read only when all three parts are present;
                                 // with fewer parts DATADOC is null and NDOC is empty.
                                 int? date = (list.Length > 2 && list[1].IsValidDate_yyyymmdd()) ? int.Parse(list[1]) : (int?)null;
-                                string code = list.Length > 2 ? list[2].ToString().Trim() : "";
+                                string code = list.Length > 2 ? list[2].Trim() : "";
 
                                 // An unknown document type adds no fields, leaving only BUFFER
                                 // in the map.

@@ -154,7 +154,7 @@ namespace LorsaLin.BarcodeReaders
                         { mSelectedReader.SettingKeys.Postal2DMode, mSelectedReader.SettingValues.Postal2DMode_Usps }
                     };
 
-                    var waitResult = (await mSelectedReader.SetAsync(settings)).Code;
+                    await mSelectedReader.SetAsync(settings);
                 }
             }
             catch (Exception ex)
