@@ -51,7 +51,7 @@ namespace LorsaLin
         /// </summary>
         public static LoginException FromRemoteException(RemoteException exception)
         {
-            if (exception.StatusCode == 400)
+            if (exception.StatusCode == ClientConstants.Login.Resource.StatusCode.Malformed)
             {
                 return new LoginException(Types.invalidData,exception.Message);
             }

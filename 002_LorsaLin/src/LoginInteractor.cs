@@ -30,23 +30,23 @@ namespace LorsaLin
             {
                 try
                 {
-                    var keyOutcome = await RemoteDataManager.Instance.LoginDataService.DoLogin(loginVM);
-                    switch (keyOutcome.Event)
+                    var loginOutcome = await RemoteDataManager.Instance.LoginDataService.DoLogin(loginVM);
+                    switch (loginOutcome.Event)
                     {
                         case OutcomeEvents.success:
-                            if (keyOutcome.Element != null)
+                            if (loginOutcome.Element != null)
                             {
-                                if (keyOutcome.Element.Success)
+                                if (loginOutcome.Element.Success)
                                 {
                                     // The platform the user works on comes with the login parameters.
-                                    SessionManager.IdMag = keyOutcome.Element.Parameters != null && keyOutcome.Element.Parameters.TryGetValue("IdMag", out var idMag) ? idMag.ToIntN() : null;
-                                    _presenter.ActionLoginEndedWithSuccess(keyOutcome.Element.User);
+                                    SessionManager.IdMag = loginOutcome.Element.Parameters != null && loginOutcome.Element.Parameters.TryGetValue("IdMag", out var idMag) ? idMag.ToIntN() : null;
+                                    _presenter.ActionLoginEndedWithSuccess(loginOutcome.Element.User);
                                 }
                                 else
                                 {
                                     // A response with Success false becomes invalidUser. When the
                                     // server gives no message, a fixed fallback text is used.
-                                    _presenter.ActionLoginEndedWithError(new LoginException(LoginException.Types.invalidUser, string.IsNullOrWhiteSpace(keyOutcome.Element.Message)? "Utente non valido" : keyOutcome.Element.Message ));
+                                    _presenter.ActionLoginEndedWithError(new LoginException(LoginException.Types.invalidUser, string.IsNullOrWhiteSpace(loginOutcome.Element.Message)? "Utente non valido" : loginOutcome.Element.Message ));
                                 }
                             }
                             else
@@ -57,7 +57,7 @@ namespace LorsaLin
                             }
                             break;
                         case OutcomeEvents.error:
-                            _presenter.ActionLoginEndedWithError(keyOutcome.Error);
+                            _presenter.ActionLoginEndedWithError(loginOutcome.Error);
                             break;
                     }
                 }

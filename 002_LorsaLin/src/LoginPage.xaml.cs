@@ -33,7 +33,7 @@ namespace LorsaLin
             LoginPageControl.SetUseSafeArea(true);
         }
 
-        public void Focus()
+        public void FocusPinEntry()
         {
             LoginPinEntry.Focus();
         }
@@ -42,8 +42,7 @@ namespace LorsaLin
         {
             base.OnAppearing();
             // Refresh runs on every appearance, not just on construction, so the bound fields are
-            // reloaded each time the page comes back (FromLogout suggests returning here after
-            // logout).
+            // reloaded each time the page comes back.
             _viewBinder.Refresh();
             LoginPinEntry.Focus();
         }

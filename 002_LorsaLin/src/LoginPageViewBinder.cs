@@ -106,7 +106,7 @@ namespace LorsaLin
         public void EnableLogin()
         {
             LoginEnabled = true;
-            CurrentPage.Focus();
+            CurrentPage.FocusPinEntry();
         }
         public void GoBack()
         {

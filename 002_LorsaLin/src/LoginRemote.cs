@@ -12,7 +12,7 @@ namespace LorsaLin
         private static readonly string source = "LOGIN REMOTE";
         private static readonly string loginResource = ClientConstants.Login.Resource.ResourcePath;
         private static readonly string loginAuthHeaderKey = ClientConstants.Login.HeaderKey.Authorization;
-        private static readonly int loginSuccessCode = 200;
+        private static readonly int loginSuccessCode = ClientConstants.Login.Resource.StatusCode.Ok;
 
         public LoginRemote(Client client)
         {
@@ -29,7 +29,6 @@ namespace LorsaLin
             {
                 var method = HttpMethod.Post;
                 var resource = loginResource;
-                var headerKey = loginAuthHeaderKey;
                 var data_request = loginVm?.GenerateLoginRequest();
 
                 _client.PrepareDeviceRequest(method, resource, data_request);

@@ -185,8 +185,7 @@ namespace LorsaLin
         {
             if (userData == null)
                 return;
-            string us = JsonConvert.SerializeObject(userData);
-            Preferences.Set("UserLastSession", us);
+            Preferences.Set("UserLastSession", JsonConvert.SerializeObject(userData));
             //Salvo in elenco "current" (previa cancellazione di ogni occorrenza dello user (in futuro userà Id, al momento Username)
             Users users = null;
             string uss = Preferences.Get("UsersSessions", null);
@@ -201,8 +200,7 @@ namespace LorsaLin
 
             users.AddOrReplace(userData);
 
-            string ucs = JsonConvert.SerializeObject(users);
-            Preferences.Set("UsersSessions", ucs);
+            Preferences.Set("UsersSessions", JsonConvert.SerializeObject(users));
             UserData = userData;
         }
 
@@ -212,8 +210,7 @@ namespace LorsaLin
             if (string.IsNullOrEmpty(uss)) return null;
 
             var users = JsonConvert.DeserializeObject<Users>(uss);
-            var user = users?.GetUser(userId);
-            return user;
+            return users?.GetUser(userId);
         }
 
         /// <summary>

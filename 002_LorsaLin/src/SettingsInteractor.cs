@@ -64,8 +64,7 @@ namespace LorsaLin
                     return;
                 }
                 int sPort = (int)serverPort;
-                var currentNetwork = Connectivity.NetworkAccess;
-                if (currentNetwork == NetworkAccess.None)
+                if (Connectivity.NetworkAccess == NetworkAccess.None)
                 {
                     _presenter.ActionCheckServerEndedWithError(new Exception("Nessuna connessione disponibile!"));
                     return;
@@ -73,17 +72,17 @@ namespace LorsaLin
                 }
                 // Timeout of 5000, so an unreachable host reports back within that bound rather
                 // than hanging the settings screen.
-                var o = await Networking.CheckSocketConnection(sAddress, sPort, 5000);
-                switch (o.Event)
+                var outcome = await Networking.CheckSocketConnection(sAddress, sPort, 5000);
+                switch (outcome.Event)
                 {
                     case OutcomeEvents.success:
-                        if ((bool)o.Element)
+                        if (outcome.Element)
                             _presenter.ActionCheckServerEndedWithSuccess();
                         else
                             _presenter.ActionCheckServerEndedWithError(new Exception("Impossibile connettersi"));
                         break;
                     case OutcomeEvents.error:
-                        _presenter.ActionCheckServerEndedWithError(o.Error);
+                        _presenter.ActionCheckServerEndedWithError(outcome.Error);
                         break;
                     // Any other outcome event sends no callback, so the view is never told the
                     // check ended.

@@ -97,7 +97,7 @@ namespace LorsaLin
             if (string.IsNullOrWhiteSpace(_viewBinder.ServerIp))
             {
                 IPAddress ip = await Networking.GetNetworkIP();
-                // Assumes a dotted IPv4 address; fewer than three dots would make ipParts[2]
+                // Assumes a dotted IPv4 address; fewer than two dots would make ipParts[2]
                 // throw.
                 if (ip != null && ip.ToString().Length > 0)
                 {

@@ -113,10 +113,9 @@ namespace LorsaLin
             get { return SessionManager.ServerIP; }
             set
             {
-                var ip = value;
                 // A null value never counts as a change, so clearing the field does not rebuild
                 // the remote client.
-                var difference = value != null && SessionManager.ServerIP != ip;
+                var difference = value != null && SessionManager.ServerIP != value;
                 SessionManager.ServerIP = value;
                 // The remote client is rebuilt only for a changed, non-blank address that passes
                 // IsValidIP, so half-typed addresses are stored but not used to reconnect.

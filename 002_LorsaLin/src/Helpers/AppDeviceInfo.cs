@@ -19,21 +19,17 @@ namespace LorsaLin.Helpers
                 string appVersion = Xamarin.Essentials.AppInfo.VersionString;
                 string appBuild = Xamarin.Essentials.AppInfo.BuildString;
 
-                var idiom = DeviceInfo.Idiom;
                 var devModel = DeviceInfo.Model;
-                var platform = DeviceInfo.Platform;
-                var manufacter = DeviceInfo.Manufacturer;
+                var manufacturer = DeviceInfo.Manufacturer;
                 // A null Version yields an empty last field rather than an exception.
                 Version version = DeviceInfo.Version;
 
-                string s = 
+                return
                     appVersion + separator +
                     appBuild + separator + 
                     devModel + separator + 
-                    manufacter + separator + 
+                    manufacturer + separator + 
                     version?.ToString();
-
-                return s;
             }
         }
     }
