@@ -96,10 +96,10 @@ namespace LorsaLin
 
             this.SettingsCommand = new Command(GoToSettingsPage);
 
-            this.ReloadCommand = new Command(new Action(ExecuteLoadArrPar));
-            this.ToDoCommand = new Command(new Action(() => showArrivals()));
-            this.DoneCommand = new Command(new Action(() => showDepartures()));
-            this.DateCommand = new Command(new Action(() => this._currentPage.OpenDatePicker()));
+            this.ReloadCommand = new Command(ExecuteLoadArrPar);
+            this.ToDoCommand = new Command(() => showArrivals());
+            this.DoneCommand = new Command(() => showDepartures());
+            this.DateCommand = new Command(() => this._currentPage.OpenDatePicker());
 
             // Seeds the shared filter signature with the defaults (all states checked, no trip id)
             // before the first load.

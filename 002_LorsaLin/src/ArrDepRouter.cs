@@ -77,7 +77,7 @@ namespace LorsaLin
 
                 await PopupNavigation.Instance.PushAsync(scanOpePage, true);
 
-                // Completes only when one of the popup's LED buttons is pressed.
+                // Completes with true after a successful confirm or undo, with false when the popup closes.
                 return await scanOpePage.Result;
             }
             catch (Exception ex)

@@ -16,8 +16,7 @@ namespace LorsaLin
         public Object Value { get; set; }
         public DateTime? Date { get; set; }
         /// <summary>
-        /// Computed on every read, so it always follows Date; ToDBIntN is not shown, so the integer
-        /// form and the null case come from it.
+        /// Computed on every read, so it always follows Date.
         /// </summary>
         public int? DateInt { get { return Date.ToDBIntN(); } }
     }

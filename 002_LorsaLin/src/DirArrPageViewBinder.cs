@@ -81,16 +81,13 @@ namespace LorsaLin
             var presenter = new DirArrPresenter(this);
             _presenter = presenter;
             _dataPresenter = presenter;
-            // Assigning DateRif here can already start a load when a previous date exists and
-            // differs, before the commands are created below.
             DateRif = DateRifOld != null ? DateRifOld.Value : DateTime.Today;
 
             SettingsCommand = new Command(GoToSettingsPage);
             ReloadCommand = new Command(ExecuteLoadArrPar);
             DateCommand = new Command(() => { _currentPage.OpenDatePicker(); });
 
-            // Always loads once on construction, so a restored date that differs can be requested
-            // twice.
+            // Always loads once on construction.
             ExecuteLoadArrPar();
         }
 

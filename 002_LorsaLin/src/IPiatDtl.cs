@@ -49,7 +49,7 @@ namespace LorsaLin
         /// <summary>
         /// tot and totDone are the total and completed counts reported after confirming a label.
         /// </summary>
-        void ActionConfirmLabelEndedWithSuccess(long idDettViaggio, int tot, int totDone);
+        void ActionConfirmLabelEndedWithSuccess(long idDettOrdine, int tot, int totDone);
         void ActionConfirmLabelEndedWithError(DataException e);
     }
 

@@ -158,10 +158,10 @@ namespace LorsaLin
                     _presenter?.ActionConfirmLabelEndedWithError(new DataException(DataException.Types.generic, "Barcode non valido!"));
                 }
             }
-            catch(Exception eee)
+            catch(Exception ex)
             {
                 _presenter?.ActionConfirmLabelEndedWithError(new DataException(DataException.Types.generic, "Errore"));
-                App.TrackError(eee);
+                App.TrackError(ex);
             }
 
         }

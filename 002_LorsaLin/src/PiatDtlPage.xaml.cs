@@ -87,7 +87,7 @@ namespace LorsaLin
             {
                 // A null value becomes "0" before unescaping because Uri.UnescapeDataString throws
                 // on null.
-                _IDPiat = Uri.UnescapeDataString(value?.ToString() ?? "0");
+                _IDPiat = Uri.UnescapeDataString(value ?? "0");
                 // The list loads from this setter only before the first OnAppearing has run. It
                 // uses whatever IDCliente, IDProd and DateRif hold at that moment. After the page
                 // is initialized, setting IDPiat again does not reload.
@@ -109,7 +109,7 @@ namespace LorsaLin
                 OnPropertyChanged(nameof(IDProd));
             }
         }
-        string _DateRif; //ID passed
+        string _DateRif;
         public string DateRif
         {
             get => _DateRif;

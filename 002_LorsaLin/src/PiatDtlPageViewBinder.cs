@@ -47,9 +47,9 @@ namespace LorsaLin
             _currentPage = currentPage;
             // One presenter instance serves as both the action and data presenter, so PiatDtl
             // reads the same collection the actions fill.
-            PiatDtlPresenter PP = new PiatDtlPresenter(this);
-            _presenter = PP;
-            _dataPresenter = PP;
+            PiatDtlPresenter presenter = new PiatDtlPresenter(this);
+            _presenter = presenter;
+            _dataPresenter = presenter;
 
             SettingsCommand = new Command(GoToSettingsPage);
             ReloadCommand = new Command(ExecuteLoadPiatDtl);

@@ -42,13 +42,13 @@ namespace LorsaLin
             IDProd = idProd;
             IDPiat= idPiat;
 
-            ((Page) _view.CurrentPage).IsBusy = true;
+            _view.CurrentPage.IsBusy = true;
             Interactor?.LoadPiatDetail(dateRif, idCliente, idProd, idPiat);
         }
         
         public void ActionLoadPiatDetailEndedWithSuccess(List<ClienteProdData> rows)
         {
-            ((Page) _view.CurrentPage).IsBusy = false;
+            _view.CurrentPage.IsBusy = false;
 
 
             PiatDtlRows = rows;
@@ -60,8 +60,7 @@ namespace LorsaLin
 
                 foreach (var mov in rows)
                 {
-                    Grouping<string, CliPiatRowModel> gg = new Grouping<string, CliPiatRowModel>(mov.Description, mov.PiatRows);
-                    grouped.Add(gg);
+                    grouped.Add(new Grouping<string, CliPiatRowModel>(mov.Description, mov.PiatRows));
                 }
                 // The property is replaced rather than changed, so the view only shows the new
                 // list when _view.Refresh is called.
@@ -76,7 +75,7 @@ namespace LorsaLin
         }
         public void ActionLoadPiatDetailEndedWithError(DataException exception)
         {
-            ((Page) _view.CurrentPage).IsBusy = false;
+            _view.CurrentPage.IsBusy = false;
 
             if (exception != null)
             {
@@ -120,16 +119,16 @@ namespace LorsaLin
             {
                 return;
             }
-            ((Page)_view.CurrentPage).IsBusy = true;
+            _view.CurrentPage.IsBusy = true;
 
             Interactor.ConfirmLabel(label, PiatDtlRows);
         }
 
-        public void ActionConfirmLabelEndedWithSuccess(long idDettViaggio, int tot, int totDone)
+        public void ActionConfirmLabelEndedWithSuccess(long idDettOrdine, int tot, int totDone)
         {
             try
             {
-                ((Page)_view.CurrentPage).IsBusy = false;
+                _view.CurrentPage.IsBusy = false;
 
                 App.PlaySuccess();
                 // Reloaded, so the rows show the label counts and states the server now holds.
@@ -142,7 +141,7 @@ namespace LorsaLin
         }
         public async void ActionConfirmLabelEndedWithError(DataException exception)
         {
-            ((Page)_view.CurrentPage).IsBusy = false;
+            _view.CurrentPage.IsBusy = false;
             // A null exception also passes this check, because null does not equal canceled, and
             // shows a generic message.
             if (exception?.Type != DataException.Types.canceled)

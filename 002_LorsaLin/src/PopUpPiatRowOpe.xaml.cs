@@ -29,7 +29,7 @@ namespace LorsaLin
         public ICommand CancelCommand => new Command(async () => await Exit());
         public ICommand PrintCommand => new Command(async () =>
         {
-            var s = "Stampare le " + PiatRow.QtaSup.TotSupporti.ToString() + " etichette dei supporti?";
+            var askMsg = "Stampare le " + PiatRow.QtaSup.TotSupporti.ToString() + " etichette dei supporti?";
             if (PiatRow.QtaSup.Colli > 1)
             {
                 if (!SessionManager.Instance.PrintAllColli.HasValue || SessionManager.Instance.PrintAllColli == false)
@@ -37,20 +37,20 @@ namespace LorsaLin
                     // With more than one collo and PrintAllColli unset or false, all colli count
                     // as one label. For example, TotSupporti 10 and Colli 4 gives 10 - 4 + 1 = 7
                     // labels.
-                    double? xNPrint = PiatRow.QtaSup.TotSupporti - PiatRow.QtaSup.Colli + 1;
-                    if (xNPrint > 1)
-                        s = "Stampare le " + xNPrint + " etichette dei supporti?";
+                    double? labelCount = PiatRow.QtaSup.TotSupporti - PiatRow.QtaSup.Colli + 1;
+                    if (labelCount > 1)
+                        askMsg = "Stampare le " + labelCount + " etichette dei supporti?";
                     else
-                        s = "Stampare l'etichetta dei supporti?";
+                        askMsg = "Stampare l'etichetta dei supporti?";
                 }
                 else
                 {
-                    s = "Stampare le " + PiatRow.QtaSup.TotSupporti.ToString() + " etichette dei supporti?";
+                    askMsg = "Stampare le " + PiatRow.QtaSup.TotSupporti.ToString() + " etichette dei supporti?";
                 }
             }
-            // With TotSupporti at 1 or less the singular prompt is shown, whatever s holds. The
+            // With TotSupporti at 1 or less the singular prompt is shown, whatever askMsg holds. The
             // print only runs if the operator answers yes.
-            if (await App.PopUpAskMsg(PiatRow.QtaSup.TotSupporti > 1 ? s: "Stampare l'etichetta del supporto?"))
+            if (await App.PopUpAskMsg(PiatRow.QtaSup.TotSupporti > 1 ? askMsg: "Stampare l'etichetta del supporto?"))
                 await PrintLabels();
         });
         /// <summary>
@@ -255,10 +255,9 @@ namespace LorsaLin
 
             try
             {
-                var mng = RemoteDataManager.Instance.DocDataService;
                 IsBusy = true;
 
-                var res = await mng.UndoPiatRow(PiatRow.IDDettOrdine, SessionManager.IdMag);
+                var res = await RemoteDataManager.Instance.DocDataService.UndoPiatRow(PiatRow.IDDettOrdine, SessionManager.IdMag);
 
                 switch (res.Event)
                 {

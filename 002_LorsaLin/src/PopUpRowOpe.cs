@@ -6,7 +6,6 @@ using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using System;
-using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Input;
 
@@ -22,7 +21,6 @@ namespace LorsaLin
         public static bool Initialized = false;
 
         private TaskCompletionSource<bool> _taskCompletionSource;
-        private SemaphoreSlim S;
 
         public Task<bool> Result
         {

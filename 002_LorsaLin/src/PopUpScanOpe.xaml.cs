@@ -857,7 +857,7 @@ namespace LorsaLin
 
         /// <summary>
         /// Shows the opposite mode's short code: "DEP" while in arrivals and "ARR" while in
-        /// departures. It can serve as the label of the toggle.
+        /// departures. It is the text of the arrivals/departures toggle button.
         /// </summary>
         public string ArrDepDes
         {

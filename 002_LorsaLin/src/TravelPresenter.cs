@@ -165,7 +165,7 @@ namespace LorsaLin
 
         #endregion
 
-        //ITravelOutputActionPresenter
+        //ITravelDataPresenter
         public TravelViewModel Travel
         {
             get { return _viewModel; }
